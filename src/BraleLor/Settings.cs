@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Threading;
+using LanbeDex.BraleLor;
 
 namespace BraleLor {
 	/// <summary>

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Threading;
+using LanbeDex.BraleLor;
 
 namespace BraleLor.Forms {
 	internal class RenderSettingsControl : System.Windows.Forms.UserControl {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
+using LanbeDex.BraleLor;
 
 namespace BraleLor.Forms {
 	internal class SettingsForm : Form {

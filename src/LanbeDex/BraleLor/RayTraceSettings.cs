@@ -6,7 +6,7 @@ namespace LanbeDex.BraleLor
 	/// Summary description for RayTraceSettings.
 	/// </summary>
 	[Serializable]
-	public struct RayTraceSettings
+	public class RayTraceSettings
 	{
 		#region Data members
 
@@ -142,14 +142,30 @@ namespace LanbeDex.BraleLor
 		#region Events
 
 		/// <summary>
-		/// Fired on whichever copy of this struct is changed. Handlers are carried along when the
-		/// struct is copied.
+		/// Fired on this object when the value changes, so every holder of it sees the change.
 		/// </summary>
 		public event System.EventHandler ImageSizeChanged;
 		public event System.EventHandler SubPixelsChanged;
 		public event System.EventHandler AntiAliasChanged;
 		public event System.EventHandler TraceLevelsChanged;
 		public event System.EventHandler MaxDepthChanged;
+
+		#endregion
+
+		#region Methods
+
+		/// <summary>
+		/// The values the program starts with.
+		/// </summary>
+		public void LoadDefaults()
+		{
+			ImageWidth	= 640;
+			ImageHeight	= 480;
+			SubPixels	= 4;
+			AntiAlias	= false;
+			TraceLevels	= 10;
+			MaxDepth	= 1e6f;
+		}
 
 		#endregion
 	}

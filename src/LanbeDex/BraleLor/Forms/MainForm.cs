@@ -864,7 +864,7 @@ namespace LanbeDex.BraleLor.Forms
 		#endregion
 
 		#region Data
-		private ImageFormatInfo[]	imageFormats	= null;
+		private global::BraleLor.ImageFormatInfo[]	imageFormats	= null;
 		private Hashtable			typeEditors		= new Hashtable();
 		private Hashtable			sceneObjectInfo	= new Hashtable();
 		private RayTraceSettings	traceSettings	= new RayTraceSettings();
@@ -947,6 +947,42 @@ namespace LanbeDex.BraleLor.Forms
 
 			programSettings.SceneFilenameFilter	= "BraleLor files (*.bray)|*.bray|All files (*.*)|*.*";
 			programSettings.DefaultNodeColor	= Color.DarkGray;
+		}
+
+		private void BuildImageSizes()
+		{
+			// RenderSettings' default size index of 1 is the 640 x 480 that LoadDefaultSettings uses
+			imageSizes		= new ImageSize[] {
+									new ImageSize(320, 240),
+									new ImageSize(640, 480),
+									new ImageSize(800, 600),
+									new ImageSize(1024, 768)};
+
+			foreach(ImageSize size in imageSizes)
+				comboBoxImageSize.Items.Add(size.ToString());
+
+			comboBoxImageSize.Tag			= imageSizes;
+			comboBoxImageSize.SelectedIndex	= 1;
+		}
+
+		private void BuildImageExporters()
+		{
+			imageFormats	= new global::BraleLor.ImageFormatInfo[] {
+									new global::BraleLor.ImageFormatInfo("Bitmap",	"bmp",	System.Drawing.Imaging.ImageFormat.Bmp),
+									new global::BraleLor.ImageFormatInfo("JPEG",	"jpg",	System.Drawing.Imaging.ImageFormat.Jpeg),
+									new global::BraleLor.ImageFormatInfo("GIF",		"gif",	System.Drawing.Imaging.ImageFormat.Gif),
+									new global::BraleLor.ImageFormatInfo("PNG",		"png",	System.Drawing.Imaging.ImageFormat.Png),
+									new global::BraleLor.ImageFormatInfo("TIFF",	"tif",	System.Drawing.Imaging.ImageFormat.Tiff)};
+
+			// The n-th filter of the save dialog is imageFormats[n-1]
+			System.Text.StringBuilder filters	= new System.Text.StringBuilder();
+			foreach(global::BraleLor.ImageFormatInfo info in imageFormats)
+			{
+				if (filters.Length > 0)
+					filters.Append("|");
+				filters.AppendFormat("{0} (*.{1})|*.{1}", info.DisplayName, info.Extension);
+			}
+			programSettings.ImageFilters	= filters.ToString();
 		}
 
 		private void RegisterSceneObjects()

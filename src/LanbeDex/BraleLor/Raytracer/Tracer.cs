@@ -49,8 +49,8 @@ namespace LanbeDex.BraleLor.Raytracer
 
 		public Tracer(RayTraceSettings	Settings, Scene Scene)
 		{
-			// RayTraceSettings is a struct, so this stores a copy. The handlers below subscribe on
-			// that copy, so changes made to the caller's struct are not seen.
+			// The tracer shares the caller's settings object, so the handlers below see the changes
+			// made to it.
 			this.Settings			= Settings;
 			m_scene					= Scene;
 
