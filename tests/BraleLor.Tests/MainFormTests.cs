@@ -14,7 +14,7 @@ namespace LanbeDex.BraleLor.Tests
 		[Fact]
 		public void StartShowsTheDefaultSceneInTheTree()
 		{
-			using (MainForm form = new MainForm())
+			using (MainForm form = Program.Start())
 			{
 				TreeNodeCollection nodes = Program.Get<TreeView>(form, "treeViewScene").Nodes;
 
@@ -30,7 +30,7 @@ namespace LanbeDex.BraleLor.Tests
 		[Fact]
 		public void RenderDrawsTheSphereWhereItStandsAndTheBackgroundElsewhere()
 		{
-			using (MainForm form = new MainForm())
+			using (MainForm form = Program.Start())
 			{
 				Program.Render(form);
 				Bitmap bmp = Program.Get<Bitmap>(form, "bmp");
@@ -48,7 +48,7 @@ namespace LanbeDex.BraleLor.Tests
 		[Fact]
 		public void TheChosenImageSizeIsTheNextRendersSize()
 		{
-			using (MainForm form = new MainForm())
+			using (MainForm form = Program.Start())
 			{
 				ComboBox sizes = Program.Get<ComboBox>(form, "comboBoxImageSize");
 				Assert.Equal("640 x 480", sizes.Text);
@@ -65,7 +65,7 @@ namespace LanbeDex.BraleLor.Tests
 		[Fact]
 		public void EachSaveOutputFilterWritesItsOwnImageFormat()
 		{
-			using (MainForm form = new MainForm())
+			using (MainForm form = Program.Start())
 			{
 				Program.Render(form);
 				Bitmap bmp = Program.Get<Bitmap>(form, "bmp");
@@ -94,22 +94,15 @@ namespace LanbeDex.BraleLor.Tests
 		[Fact]
 		public void HelpAboutShowsTheVersionAndClosesWithOK()
 		{
-			using (MainForm form = new MainForm())
+			using (MainForm form = Program.Start())
 			{
 				string shown = null;
-				Timer timer = new Timer();
-				timer.Interval = 100;
-				timer.Tick += delegate
+				Program.OnDialog("AboutForm", delegate(Form about)
 				{
-					Form about = Application.OpenForms["AboutForm"];
-					if (about == null)
-						return;
-					timer.Stop();
 					foreach (Control c in about.Controls)
 						shown += c.Text + "|";
 					((Button)about.AcceptButton).PerformClick();
-				};
-				timer.Start();
+				});
 				Program.Call(form, "menuItemAbout_Click", form, EventArgs.Empty);
 
 				Assert.Contains("BraleLor|", shown);

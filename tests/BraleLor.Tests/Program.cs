@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using LanbeDex.BraleLor.Forms;
 using Xunit;
 
@@ -10,10 +12,23 @@ using Xunit;
 namespace LanbeDex.BraleLor.Tests
 {
 	/// <summary>
-	/// Reaches the main window's fields and handlers as its menus and buttons do.
+	/// Starts the main window and reaches its fields and handlers as its menus and buttons do.
 	/// </summary>
 	internal static class Program
 	{
+		static Program()
+		{
+			// The preferences file of the tests' own, under a folder of their own
+			string folder = Path.Combine(Path.GetTempPath(), "BraleLor.Tests." + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+		}
+
+		public static MainForm Start()
+		{
+			return new MainForm();
+		}
+
 		public static T Get<T>(object obj, string name)
 		{
 			return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
@@ -31,6 +46,24 @@ namespace LanbeDex.BraleLor.Tests
 		{
 			Call(form, "StartRendering");
 			Assert.True(Get<Thread>(form, "renderThread").Join(60000));
+		}
+
+		/// <summary>
+		/// Runs act on the modal dialog of that name once it is open; act must close it.
+		/// </summary>
+		public static void OnDialog(string name, Action<Form> act)
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 100;
+			timer.Tick += delegate
+			{
+				Form dialog = Application.OpenForms[name];
+				if (dialog == null)
+					return;
+				timer.Stop();
+				act(dialog);
+			};
+			timer.Start();
 		}
 	}
 }

@@ -3,7 +3,11 @@ using System.Drawing;
 using System.Threading;
 using System.Collections;
 using System.Windows.Forms;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using LanbeDex.BraleLor.Raytracer;
+using BraleLor;
+using BraleLor.Forms;
 
 namespace LanbeDex.BraleLor.Forms
 {
@@ -76,8 +80,9 @@ namespace LanbeDex.BraleLor.Forms
 			BuildImageSizes();
 			BuildMenus();
 
-			LoadDefaultScene();
 			LoadDefaultSettings();	
+			LoadSettings();
+			LoadDefaultScene();
 						
 			RenderStarted	+= new EventHandler(MainForm_RenderStarted);
 			RenderFinished	+= new EventHandler(MainForm_RenderFinished);
@@ -494,9 +499,9 @@ namespace LanbeDex.BraleLor.Forms
 			// 
 			// menuItemRenderPreferences
 			// 
-			this.menuItemRenderPreferences.Enabled = false;
 			this.menuItemRenderPreferences.Index = 3;
 			this.menuItemRenderPreferences.Text = "Render &Preferences...";
+			this.menuItemRenderPreferences.Click += new System.EventHandler(this.menuItemRenderPreferences_Click);
 			// 
 			// menuItem9
 			// 
@@ -869,6 +874,7 @@ namespace LanbeDex.BraleLor.Forms
 		private Hashtable			sceneObjectInfo	= new Hashtable();
 		private RayTraceSettings	traceSettings	= new RayTraceSettings();
 		private ProgramSettings		programSettings = new ProgramSettings();
+		private Settings			m_settings		= new Settings();
 		private ImageSize[]			imageSizes		= null;
 		private System.Windows.Forms.ImageList imageListToolbar;
 		private System.Windows.Forms.ToolBarButton toolBarButtonOpenScene;
@@ -985,6 +991,103 @@ namespace LanbeDex.BraleLor.Forms
 			programSettings.ImageFilters	= filters.ToString();
 		}
 
+		private void LoadSettings()
+		{
+			m_settings.LoadDefaults();
+
+			// Try to load the settings file
+			System.IO.Stream stream = null;
+
+			try
+			{
+				stream = System.IO.File.OpenRead(m_settings.SettingsFile);
+
+				IFormatter formatter	= new BinaryFormatter();
+				m_settings				= (Settings)formatter.Deserialize(stream);
+			}
+			catch(System.IO.FileNotFoundException)
+			{
+			}
+			catch(System.IO.DirectoryNotFoundException)
+			{
+			}
+			catch(UnauthorizedAccessException)
+			{
+				System.Windows.Forms.MessageBox.Show("You do not have permission to read from your user-settings directory. Contact your administrator. BraleLor will use default settings.");
+			}
+			finally
+			{
+				if (stream != null)
+					stream.Close();
+			}
+
+			// The file names are never saved
+			m_settings.InitFileName();
+
+			// Anti-aliasing
+			bool aaEnabled						= m_settings.RayTracing.AntiAlias;
+			traceSettings.AntiAlias				= aaEnabled;
+			toolBarButtonAntiAlias.Pushed		= aaEnabled;
+			toolBarButtonAntiAlias.ImageIndex	= aaEnabled ? 7 : 6;
+			comboBoxSubpixels.Enabled			= aaEnabled;
+
+			// Image size
+			int sizeIndex						= m_settings.RenderSettings.DefaultImageSizeIndex;
+			traceSettings.ImageWidth			= imageSizes[sizeIndex].Width;
+			traceSettings.ImageHeight			= imageSizes[sizeIndex].Height;
+			bmp									= new Bitmap(imageSizes[sizeIndex].Width, imageSizes[sizeIndex].Height);
+			comboBoxImageSize.SelectedIndex		= sizeIndex;
+
+			// Subpixels and trace depth
+			comboBoxSubpixels.Text				= m_settings.RayTracing.SubPixels.ToString();
+			traceSettings.SubPixels				= m_settings.RayTracing.SubPixels;
+			comboBoxDepth.Text					= m_settings.RayTracing.TraceLevels.ToString();
+			traceSettings.TraceLevels			= m_settings.RayTracing.TraceLevels;
+
+			// Render priority
+			MenuItem priorityItem				= menuItemRenderPriorityNormal;
+			switch(m_settings.RenderSettings.RenderPriority)
+			{
+				case ThreadPriority.Lowest:			priorityItem = menuItemRenderPriorityLow;			break;
+				case ThreadPriority.BelowNormal:	priorityItem = menuItemRenderPriorityBelowNormal;	break;
+				case ThreadPriority.AboveNormal:	priorityItem = menuItemRenderPriorityAboveNormal;	break;
+				case ThreadPriority.Highest:		priorityItem = menuItemRenderPriorityHigh;			break;
+			}
+			OnRenderPriorityChanged(priorityItem, EventArgs.Empty);
+
+			if (m_settings.Program.StartMaximized)
+				WindowState						= FormWindowState.Maximized;
+		}
+
+		private void SaveSettings()
+		{
+			System.IO.Stream stream = null;
+
+			try
+			{
+				// Make sure the directory exists
+				System.IO.Directory.CreateDirectory(m_settings.SettingsPath);
+
+				stream					= System.IO.File.Create(m_settings.SettingsFile);
+
+				IFormatter formatter	= new BinaryFormatter();
+				formatter.Serialize(stream, m_settings);
+			}
+			catch(UnauthorizedAccessException)
+			{
+				System.Windows.Forms.MessageBox.Show("You do not have permission to write to your user-settings directory. Contact your administrator. BraleLor will not save settings.");
+			}
+			catch(System.Exception e)
+			{
+				System.Windows.Forms.MessageBox.Show(e.Message);
+			}
+			finally
+			{
+				if (stream != null)
+					stream.Close();
+			}
+		}
+
 		private void RegisterSceneObjects()
 		{
 			sceneObjectInfo[typeof(LanbeDex.BraleLor.Primitives.Sphere)]		= new SceneObjectInfo("Sphere",			SceneObjectType.Primitive,	Color.Blue);
@@ -1052,7 +1155,7 @@ namespace LanbeDex.BraleLor.Forms
 			object colorObject = sceneObjectInfo[obj.GetType()];
 
 			if (colorObject == null)
-				return this.programSettings.DefaultNodeColor;
+				return m_settings.Program.DefaultSceneTreeNodeColor;
 
 			return ((SceneObjectInfo)colorObject).NodeColor;
 		}
@@ -1267,7 +1370,14 @@ namespace LanbeDex.BraleLor.Forms
 
 		private void menuItemFilePreferences_Click(object sender, System.EventArgs e)
 		{
-		
+			SettingsForm settings	= new SettingsForm(m_settings, imageSizes, imageFormats, SettingsType.Program);
+			settings.ShowDialog();
+		}
+
+		private void menuItemRenderPreferences_Click(object sender, System.EventArgs e)
+		{
+			SettingsForm settings	= new SettingsForm(m_settings, imageSizes, imageFormats, SettingsType.Rendering);
+			settings.ShowDialog();
 		}
 
 		private void toolBar1_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
@@ -1491,6 +1601,7 @@ namespace LanbeDex.BraleLor.Forms
 			System.Windows.Forms.SaveFileDialog dlg	= new System.Windows.Forms.SaveFileDialog();
 			dlg.Filter								= programSettings.ImageFilters;
 			dlg.FileName							= "New Snapshot";
+			dlg.FilterIndex							= m_settings.Program.DefaultExportTypeIndex + 1;
 
 			if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
@@ -1563,7 +1674,7 @@ namespace LanbeDex.BraleLor.Forms
 			renderThread		= new Thread(new ThreadStart(RenderProc));
 
 			renderThread.IsBackground = true;
-			renderThread.Priority	= programSettings.RenderPriority;
+			renderThread.Priority	= m_settings.RenderSettings.RenderPriority;
 
 			renderStartedHandler.Invoke(this, EventArgs.Empty);
 		
@@ -1663,13 +1774,8 @@ namespace LanbeDex.BraleLor.Forms
 						}
 					}
 
-					pictureBox1.Refresh();
-
 					Stats.NumberOfLinesTraced++;
-					Stats.FinishTime	= DateTime.Now;
-
-					DisplayStats();
-					UpdateTitleBar();
+					UpdateDisplay(y);
 				}
 			}
 			else
@@ -1690,13 +1796,8 @@ namespace LanbeDex.BraleLor.Forms
 						}
 					}
 
-					pictureBox1.Refresh();
-
 					Stats.NumberOfLinesTraced++;
-					Stats.FinishTime	= DateTime.Now;
-
-					DisplayStats();
-					UpdateTitleBar();
+					UpdateDisplay(y);
 				}
 			}
 			// One last finish time in case it gets stopped, so we can save the stats
@@ -1704,6 +1805,24 @@ namespace LanbeDex.BraleLor.Forms
 
 			renderProcDone.Set();
 			renderFinishedHandler.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Shows the picture, the stats and the title after line y, every DisplayUpdateFrequency
+		/// lines. A frequency of 0 leaves them to the end of the render.
+		/// </summary>
+		private void UpdateDisplay(int y)
+		{
+			int frequency	= m_settings.RenderSettings.DisplayUpdateFrequency;
+			if (frequency > 0 && (y % frequency) == 0)
+			{
+				pictureBox1.Refresh();
+
+				Stats.FinishTime	= DateTime.Now;
+
+				DisplayStats();
+				UpdateTitleBar();
+			}
 		}
 
 		private void MainForm_RenderStarted(object sender, System.EventArgs e)
@@ -1765,6 +1884,7 @@ namespace LanbeDex.BraleLor.Forms
 			this.Cursor						= Cursors.Default;
 			this.statusBarPanelGeneral.Text	= "Ready";
 
+			pictureBox1.Refresh();
 			DisplayFullStats();
 			DisplayStats();
 
@@ -2013,6 +2133,8 @@ namespace LanbeDex.BraleLor.Forms
 		
 			if (this.CloseScene() == false)
 				e.Cancel = true;
+
+			SaveSettings();
 		}
 		#endregion
 
@@ -2034,33 +2156,33 @@ namespace LanbeDex.BraleLor.Forms
 			// Set it up
 			if (sender == menuItemRenderPriorityHigh)
 			{
-				programSettings.RenderPriority		= ThreadPriority.Highest;
+				m_settings.RenderSettings.RenderPriority		= ThreadPriority.Highest;
 				menuItemRenderPriorityHigh.Checked	= true;
 			}
 			else if (sender == menuItemRenderPriorityAboveNormal)
 			{
-				programSettings.RenderPriority		= ThreadPriority.AboveNormal;
+				m_settings.RenderSettings.RenderPriority		= ThreadPriority.AboveNormal;
 				menuItemRenderPriorityAboveNormal.Checked	= true;
 			}
 			else if (sender == menuItemRenderPriorityNormal)
 			{
-				programSettings.RenderPriority		= ThreadPriority.Normal;
+				m_settings.RenderSettings.RenderPriority		= ThreadPriority.Normal;
 				menuItemRenderPriorityNormal.Checked	= true;
 			}
 			else if (sender == menuItemRenderPriorityBelowNormal)
 			{
-				programSettings.RenderPriority		= ThreadPriority.BelowNormal;
+				m_settings.RenderSettings.RenderPriority		= ThreadPriority.BelowNormal;
 				menuItemRenderPriorityBelowNormal.Checked	= true;
 			}
 			else if (sender == menuItemRenderPriorityLow)
 			{
-				programSettings.RenderPriority		= ThreadPriority.Lowest;
+				m_settings.RenderSettings.RenderPriority		= ThreadPriority.Lowest;
 				menuItemRenderPriorityLow.Checked	= true;
 			}
 
 			// Check for rendering
 			if (bRendering)
-				renderThread.Priority				= programSettings.RenderPriority;
+				renderThread.Priority				= m_settings.RenderSettings.RenderPriority;
 		}
 		private void menuItemRenderStart_Click(object sender, System.EventArgs e)
 		{
