@@ -1,9 +1,12 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using LanbeDex.BraleLor.Forms;
+using LanbeDex.BraleLor.Primitives;
+using LanbeDex.BraleLor.Raytracer;
 using Xunit;
 
 // The forms share one display, so the tests run one at a time.
@@ -37,6 +40,21 @@ namespace LanbeDex.BraleLor.Tests
 		public static object Call(object obj, string name, params object[] args)
 		{
 			return obj.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(obj, args);
+		}
+
+		/// <summary>
+		/// Shapes > Add ... for that type of shape; returns the shape it added.
+		/// </summary>
+		public static Shape AddShape(MainForm form, Type type)
+		{
+			foreach (DictionaryEntry entry in Get<Hashtable>(form, "menuShapes"))
+				if ((Type)entry.Value == type)
+				{
+					Call(form, "OnAddNewShape", entry.Key, EventArgs.Empty);
+					break;
+				}
+			ArrayList shapes = Get<Scene>(form, "m_scene").Shapes;
+			return (Shape)shapes[shapes.Count - 1];
 		}
 
 		/// <summary>

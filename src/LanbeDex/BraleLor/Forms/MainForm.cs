@@ -1897,7 +1897,7 @@ namespace LanbeDex.BraleLor.Forms
 		{
 			// Status panel
 			statusBarPanelElapsedTime.Text		= String.Format("{0}h {1}m {2}s",	Stats.ElapsedTime.Hours,	Stats.ElapsedTime.Minutes,	Stats.ElapsedTime.Seconds);
-			statusBarPanelPixelsPerSecond.Text	= String.Format("{0:n2} pixels/sec", (float)Stats.NumberOfPixels / (float)Stats.ElapsedTime.Seconds);
+			statusBarPanelPixelsPerSecond.Text	= String.Format("{0:n2} pixels/sec", (float)Stats.NumberOfPixels / (float)Stats.ElapsedTime.TotalSeconds);
 			statusBarPanelRaysPerSecond.Text	= String.Format("{0:n2} rays/sec", Stats.RaysPerSecond);
 			statusBarPanelRaysTraced.Text		= String.Format("{0:n0} rays total", Stats.NumberOfRaysTraced);
 		}

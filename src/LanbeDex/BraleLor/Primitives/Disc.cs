@@ -9,6 +9,7 @@ namespace LanbeDex.BraleLor.Primitives {
 	/// A disc is really just a plane, but it's of size limited by the radius provided.
 	/// Used for caps in the cylinder primitive class.
 	/// </summary>
+	[Serializable]
 	public class Disc : Shape {
 		#region Properties
 		/// <summary>
@@ -108,12 +109,12 @@ namespace LanbeDex.BraleLor.Primitives {
 			// Same plane equation as Plane, using this disc's normal and m_distance.
 			float dist = (float)(Vector3f.Dot( ray.Start, m_normal ) - m_distance )
 					/ -Vector3f.Dot( m_normal, ray.Direction );
-			if( dist < 0 ) {
+			// A ray parallel to the plane, or starting in it, gives no finite distance above 0.
+			if( float.IsNaN( dist ) || float.IsInfinity( dist ) || dist <= 0 ) {
 				return -1;
 			}
 			// hit refers to ray.Direction itself, so the steps after the squared-distance test
-			// undo the changes to restore it. With dist of zero, the final divide leaves it
-			// non-finite.
+			// undo the changes to restore it.
 			Vector3f hit = ray.Direction;
 			hit.Multiply( dist );
 			hit.Add( ray.Start );
@@ -149,7 +150,7 @@ namespace LanbeDex.BraleLor.Primitives {
 		public override bool IsHit( Ray ray ) {
 			float dist = (float)(Vector3f.Dot( ray.Start, m_normal ) - m_distance )
 					/ -Vector3f.Dot( m_normal, ray.Direction );
-			if( dist < 0 ) {
+			if( float.IsNaN( dist ) || float.IsInfinity( dist ) || dist <= 0 ) {
 				return false;
 			}
 			Vector3f hit = ray.Direction;

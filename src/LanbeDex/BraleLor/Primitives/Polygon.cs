@@ -146,7 +146,8 @@ namespace LanbeDex.BraleLor.Primitives
 			// First test for collision against the plane on which the polygon lies
 			float result = (float)(Vector3f.Dot( ray.Start, m_normal ) - m_distance )
 					/ -Vector3f.Dot( m_normal, ray.Direction );
-			if( result < 0 ) {
+			// A ray parallel to the plane, or starting in it, gives no finite distance above 0.
+			if( float.IsNaN( result ) || float.IsInfinity( result ) || result <= 0 ) {
 				return -1; //Didn't hit the plane in which the polygon lies, no chance of hitting the poly.
 			}
 

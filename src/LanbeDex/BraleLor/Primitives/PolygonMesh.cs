@@ -179,8 +179,8 @@ namespace LanbeDex.BraleLor.Primitives {
 			float dz = (float)Math.Abs(maxZ - minZ);
 			float radius = (float) Math.Sqrt(dx * dx + dy * dy + dz * dz) / 2; 
 
-			// This sphere gets no DoPreRenderCalculations call here, unlike the cylinder's.
 			m_boundingSphere = new Sphere(sphereposition, (Single)radius);
+			m_boundingSphere.DoPreRenderCalculations();
 			m_originalFilename = filename;
 			return true;
 			} catch( Exception ) {

@@ -254,7 +254,7 @@ namespace LanbeDex.BraleLor.Raytracer
 
 
 			// Handle transparency
-			if (M.Opacity < 1.0)
+			if (M.Opacity < 1.0 && level < m_traceLevels)
 			{
 				// Cheat's transparency algorithm 
 				// refractivity == 1.0f
@@ -278,8 +278,7 @@ namespace LanbeDex.BraleLor.Raytracer
 				Color4f		trColor2	= GetColorOfRay(ray, level + 1);
 
 				trColor		= trColor2 * (1.0f - M.Opacity);
-				// The result is a linear blend weighted by opacity. This path recurses without
-				// checking m_traceLevels.
+				// The result is a linear blend weighted by opacity.
 				Color		= Color * M.Opacity + trColor;
 
 			}

@@ -1,0 +1,90 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Soap;
+using System.Windows.Forms;
+using LanbeDex.BraleLor.Forms;
+using LanbeDex.BraleLor.Primitives;
+using LanbeDex.BraleLor.Raytracer;
+using Xunit;
+
+namespace LanbeDex.BraleLor.Tests
+{
+	public class ShapeTests
+	{
+		[Fact]
+		public void ATransparentSphereAtTheOriginRenders()
+		{
+			using (MainForm form = Program.Start())
+			{
+				Program.Call(form, "NewScene");
+				Program.AddShape(form, typeof(Sphere)).Material.Opacity = 0.5f;
+				Program.Render(form);
+
+				// The sphere's red, blended with what shows through it
+				Color c = Program.Get<Bitmap>(form, "bmp").GetPixel(320, 336);
+				Assert.True(c.R > 0 && c.G > 0 && c.R != c.G, c.ToString());
+			}
+		}
+
+		[Fact]
+		public void ARayParallelToAFlatShapeMissesItAndKeepsItsDirection()
+		{
+			Polygon polygon = new Polygon(new Vector3f[] { new Vector3f(-1, 0, -1), new Vector3f(1, 0, -1), new Vector3f(0, 0, 1) });
+			Disc disc = new Disc();
+			polygon.DoPreRenderCalculations();
+			disc.DoPreRenderCalculations();
+
+			// Above the plane, and starting in it
+			foreach (float height in new float[] { 1, 0 })
+			{
+				Ray ray = new Ray(new Vector3f(-5, height, 0), new Vector3f(1, 0, 0));
+				Assert.Equal(-1, polygon.DistanceToHit(ray));
+				Assert.Equal(-1, disc.DistanceToHit(ray));
+				Assert.False(disc.IsHit(ray));
+				Assert.Equal("[1.0 0.0 0.0]", ray.Direction.ToString());
+			}
+		}
+
+		[Fact]
+		public void ARayTowardsAMeshCornerHitsIt()
+		{
+			// A cube from -2 to 2: 8 vertices, 12 triangles
+			string file = Path.GetTempFileName();
+			File.WriteAllText(file, "8 12\n-2 -2 -2\n2 -2 -2\n2 2 -2\n-2 2 -2\n-2 -2 2\n2 -2 2\n2 2 2\n-2 2 2\n"
+				+ "3 1 2 3\n3 1 3 4\n3 5 7 6\n3 5 8 7\n3 1 4 8\n3 1 8 5\n3 2 6 7\n3 2 7 3\n3 1 5 6\n3 1 6 2\n3 4 3 7\n3 4 7 8\n");
+			PolygonMesh mesh = new PolygonMesh();
+			mesh.OriginalFilename = file;
+			mesh.DoPreRenderCalculations();
+			File.Delete(file);
+
+			Ray ray = new Ray(new Vector3f(0, 0, -10), new Vector3f(1.9f, 1.5f, 8));
+			Assert.Equal(Math.Sqrt(1.9 * 1.9 + 1.5 * 1.5 + 8 * 8), mesh.DistanceToHit(ray), 3);
+		}
+
+		[Fact]
+		public void ASceneWithEveryShapeOfTheShapesMenuSavesAndLoads()
+		{
+			using (MainForm form = Program.Start())
+			{
+				Program.Call(form, "NewScene");
+				Hashtable menuShapes = Program.Get<Hashtable>(form, "menuShapes");
+				foreach (MenuItem item in Program.Get<MenuItem>(form, "mainMenuItemShapes").MenuItems)
+					if (menuShapes.Contains(item))
+						Program.Call(form, "OnAddNewShape", item, EventArgs.Empty);
+				Scene scene = Program.Get<Scene>(form, "m_scene");
+
+				// As Save and OpenScene do
+				MemoryStream stream = new MemoryStream();
+				new SoapFormatter().Serialize(stream, scene);
+				stream.Position = 0;
+				Scene loaded = (Scene)new SoapFormatter().Deserialize(stream);
+
+				Assert.Equal(7, loaded.NumShapes);
+				for (int i = 0; i < scene.NumShapes; i++)
+					Assert.Equal(scene.Shapes[i].GetType(), loaded.Shapes[i].GetType());
+			}
+		}
+	}
+}
