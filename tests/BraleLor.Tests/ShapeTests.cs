@@ -64,6 +64,18 @@ namespace LanbeDex.BraleLor.Tests
 		}
 
 		[Fact]
+		public void ARayTowardsACylindersRimHitsIt()
+		{
+			Cylinder cylinder = new Cylinder();
+			cylinder.DoPreRenderCalculations();
+
+			// From the camera of a new scene to a point of the wall just above the base's rim
+			Ray ray = new Ray(new Vector3f(0, 1, -5), new Vector3f(-0.9f, -0.95f, 4.57f));
+			float distance = cylinder.DistanceToHit(ray);
+			Assert.InRange(distance, 4.5f, 4.76f);
+		}
+
+		[Fact]
 		public void ASceneWithEveryShapeOfTheShapesMenuSavesAndLoads()
 		{
 			using (MainForm form = Program.Start())

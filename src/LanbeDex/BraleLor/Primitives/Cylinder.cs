@@ -170,9 +170,9 @@ namespace LanbeDex.BraleLor.Primitives {
 
 			m_radiusSquared = m_radius * m_radius;
 			Vector3f boundingSpherePos = m_axis * (m_height/2) + m_position;
-			// The sphere covers the larger of half-height and radius with 5% slack. For example,
-			// height 4 and radius 1 give radius 2.1.
-			float boundingSphereRadius = (float)Math.Max( m_height/2, m_radius ) * 1.05f;
+			// The sphere reaches the rims, centre to rim, with 5% slack. For example, height 4 and
+			// radius 1 give radius 2.35.
+			float boundingSphereRadius = (float)Math.Sqrt( m_height * m_height / 4 + m_radius * m_radius ) * 1.05f;
 			m_boundingSphere = new Sphere( boundingSpherePos, boundingSphereRadius );
 			m_boundingSphere.DoPreRenderCalculations();
 
