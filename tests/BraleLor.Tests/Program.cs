@@ -21,8 +21,10 @@ namespace LanbeDex.BraleLor.Tests
 	{
 		static Program()
 		{
-			// The preferences file of the tests' own, under a folder of their own
-			string folder = Path.Combine(Path.GetTempPath(), "BraleLor.Tests." + Guid.NewGuid().ToString("N"));
+			// The tests' own preferences file, in a folder of their own that each run starts anew
+			string folder = Path.Combine(Path.GetTempPath(), "BraleLor.Tests.Settings");
+			if (Directory.Exists(folder))
+				Directory.Delete(folder, true);
 			Directory.CreateDirectory(folder);
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
 		}
@@ -58,6 +60,15 @@ namespace LanbeDex.BraleLor.Tests
 		}
 
 		/// <summary>
+		/// Image size 320 x 240, for quicker renders.
+		/// </summary>
+		public static void ChooseSmallImage(MainForm form)
+		{
+			Get<ComboBox>(form, "comboBoxImageSize").SelectedIndex = 0;
+			Call(form, "OnImageSizeSelectionChanged", form, EventArgs.Empty);
+		}
+
+		/// <summary>
 		/// Render > Start, then waits for the render thread to finish.
 		/// </summary>
 		public static void Render(MainForm form)
@@ -67,7 +78,8 @@ namespace LanbeDex.BraleLor.Tests
 		}
 
 		/// <summary>
-		/// Runs act on the modal dialog of that name once it is open; act must close it.
+		/// Runs act on the modal dialog of that name or type (a message box is a MessageBoxForm, a
+		/// file dialog a DialogForm) once it is open; act must close it.
 		/// </summary>
 		public static void OnDialog(string name, Action<Form> act)
 		{
@@ -75,13 +87,45 @@ namespace LanbeDex.BraleLor.Tests
 			timer.Interval = 100;
 			timer.Tick += delegate
 			{
-				Form dialog = Application.OpenForms[name];
-				if (dialog == null)
-					return;
-				timer.Stop();
-				act(dialog);
+				foreach (Form dialog in Application.OpenForms)
+					if (dialog.Name == name || dialog.GetType().Name == name)
+					{
+						timer.Stop();
+						act(dialog);
+						return;
+					}
 			};
 			timer.Start();
+		}
+
+		/// <summary>
+		/// Presses the dialog's button of that text.
+		/// </summary>
+		public static void Press(Control dialog, string text)
+		{
+			Find<Button>(dialog, delegate(Button b) { return b.Text.Replace("&", "") == text; }).PerformClick();
+		}
+
+		/// <summary>
+		/// Types the file's name into a file dialog and presses its Open or Save button.
+		/// </summary>
+		public static void ChooseFile(Form dialog, string file)
+		{
+			Find<ComboBox>(dialog, delegate(ComboBox c) { return c.DropDownStyle == ComboBoxStyle.DropDown; }).Text = file;
+			Find<Button>(dialog, delegate(Button b) { return b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save"; }).PerformClick();
+		}
+
+		public static T Find<T>(Control parent, Predicate<T> match) where T : Control
+		{
+			foreach (Control c in parent.Controls)
+			{
+				if (c is T && match((T)c))
+					return (T)c;
+				T found = Find<T>(c, match);
+				if (found != null)
+					return found;
+			}
+			return null;
 		}
 	}
 }

@@ -58,6 +58,8 @@ namespace LanbeDex.BraleLor.Tests
 			mesh.OriginalFilename = file;
 			mesh.DoPreRenderCalculations();
 			File.Delete(file);
+			Assert.Equal(8, mesh.NumVertices);
+			Assert.Equal(12, mesh.NumPolygons);
 
 			Ray ray = new Ray(new Vector3f(0, 0, -10), new Vector3f(1.9f, 1.5f, 8));
 			Assert.Equal(Math.Sqrt(1.9 * 1.9 + 1.5 * 1.5 + 8 * 8), mesh.DistanceToHit(ray), 3);
@@ -76,7 +78,7 @@ namespace LanbeDex.BraleLor.Tests
 		}
 
 		[Fact]
-		public void ASceneWithEveryShapeOfTheShapesMenuSavesAndLoads()
+		public void EachShapeOfTheShapesMenuStandsInSceneAndTreeAndSaves()
 		{
 			using (MainForm form = Program.Start())
 			{
@@ -86,6 +88,17 @@ namespace LanbeDex.BraleLor.Tests
 					if (menuShapes.Contains(item))
 						Program.Call(form, "OnAddNewShape", item, EventArgs.Empty);
 				Scene scene = Program.Get<Scene>(form, "m_scene");
+
+				string added = "";
+				foreach (TreeNode node in Program.Get<TreeView>(form, "treeViewScene").Nodes[2].Nodes)
+					added += node.Text;
+				Assert.Equal("Checkerboard: Cylinder: Disc: Plane: Polygon: PolygonMesh: Sphere: ", added);
+				for (int i = 0; i < scene.NumShapes; i++)
+					Assert.Same(scene.Shapes[i], ((SceneNodeInfo)Program.Get<TreeView>(form, "treeViewScene").Nodes[2].Nodes[i].Tag).Data);
+
+				// A polygon without vertices is the render's "Scene error"
+				BadlyFormedObjectException error = Assert.Throws<BadlyFormedObjectException>(delegate { new Tracer(Program.Get<RayTraceSettings>(form, "traceSettings"), scene).DoPreRenderCalculations(); });
+				Assert.Equal("Polygons must have at least 3 vertices.", error.Message);
 
 				// As Save and OpenScene do
 				MemoryStream stream = new MemoryStream();
