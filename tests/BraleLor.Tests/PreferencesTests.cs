@@ -32,6 +32,23 @@ namespace LanbeDex.BraleLor.Tests
 			Program.Get<NumericUpDown>(render, "numericUpDownUpdateFrequency").Value = 0;
 		}
 
+		/// <summary>
+		/// Opens the dialog through that menu handler, changes every page and presses the button;
+		/// returns the page the dialog opened on.
+		/// </summary>
+		private static string ChangeEveryPageAndClose(MainForm form, string menu, string button)
+		{
+			string page = null;
+			Program.OnDialog("SettingsForm", delegate(Form dialog)
+			{
+				page = Program.Get<Control>(dialog, "visibleForm").Name;
+				ChangeEveryPage(dialog);
+				Program.Press(dialog, button);
+			});
+			Program.Call(form, menu, form, EventArgs.Empty);
+			return page;
+		}
+
 		private static string Describe(Settings s)
 		{
 			return string.Format("{0} {1} {2} {3} {4} {5} {6} {7} {8}",
@@ -46,27 +63,10 @@ namespace LanbeDex.BraleLor.Tests
 			using (MainForm form = Program.Start())
 			{
 				Settings settings = Program.Get<Settings>(form, "m_settings");
-				string page = null;
-				Program.OnDialog("SettingsForm", delegate(Form dialog)
-				{
-					page = Program.Get<Control>(dialog, "visibleForm").Name;
-					ChangeEveryPage(dialog);
-					((Button)dialog.CancelButton).PerformClick();
-				});
-				Program.Call(form, "menuItemFilePreferences_Click", form, EventArgs.Empty);
-
-				Assert.Equal("ProgramSettingsControl", page);
+				Assert.Equal("ProgramSettingsControl", ChangeEveryPageAndClose(form, "menuItemFilePreferences_Click", "Cancel"));
 				Assert.Equal("ff800080 0 True False 4 10 1 Normal 5", Describe(settings));
 
-				Program.OnDialog("SettingsForm", delegate(Form dialog)
-				{
-					page = Program.Get<Control>(dialog, "visibleForm").Name;
-					ChangeEveryPage(dialog);
-					((Button)dialog.AcceptButton).PerformClick();
-				});
-				Program.Call(form, "menuItemRenderPreferences_Click", form, EventArgs.Empty);
-
-				Assert.Equal("RenderSettingsControl", page);
+				Assert.Equal("RenderSettingsControl", ChangeEveryPageAndClose(form, "menuItemRenderPreferences_Click", "OK"));
 				Assert.Equal("ffffff00 3 False True 9 4 2 Highest 0", Describe(settings));
 			}
 		}
