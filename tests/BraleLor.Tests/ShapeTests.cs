@@ -48,6 +48,25 @@ namespace LanbeDex.BraleLor.Tests
 		}
 
 		[Fact]
+		public void AFarHitTestLeavesPolygonVerticesAndSpherePositionExact()
+		{
+			float[][] vertices = { new float[] { 0.3f, 0, 0.7f }, new float[] { 1.3f, 0, 0.7f }, new float[] { 0.3f, 0, 2.3f } };
+			Polygon polygon = new Polygon(Array.ConvertAll(vertices, v => new Vector3f(v[0], v[1], v[2])));
+			polygon.DoPreRenderCalculations();
+			// Meets the polygon's plane about 1e8 units away
+			polygon.DistanceToHit(new Ray(new Vector3f(0, 1, 0), new Vector3f(1, -1e-8f, 0)));
+			Assert.Equal(vertices, Array.ConvertAll(polygon.Vertices, v => new float[] { v.X, v.Y, v.Z }));
+
+			Sphere sphere = new Sphere();
+			sphere.Position = new Vector3f(0.3f, 0.7f, 2.3f);
+			sphere.DoPreRenderCalculations();
+			Ray far = new Ray(new Vector3f(0.1f, -1, 1e8f), new Vector3f(0, 0, -1));
+			sphere.DistanceToHit(far);
+			sphere.IsHit(far);
+			Assert.Equal(new float[] { 0.3f, 0.7f, 2.3f }, new float[] { sphere.Position.X, sphere.Position.Y, sphere.Position.Z });
+		}
+
+		[Fact]
 		public void ARayTowardsAMeshCornerHitsIt()
 		{
 			// A cube from -2 to 2: 8 vertices, 12 triangles

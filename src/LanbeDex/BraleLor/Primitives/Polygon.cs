@@ -210,23 +210,17 @@ namespace LanbeDex.BraleLor.Primitives
 		private bool PointIsInPolygon( Vector3f point ) {
 			double totalangle = 0, dot_product;
 
-			Vector3f v0 = m_vertices[0];
-			// v0 is the stored vertex itself; the matching Add calls put each vertex back after
-			// use.
-			v0.Subtract(point);
+			Vector3f v0 = m_vertices[0] - point;
 
 			Vector3f v1 = v0;
 
 			for(int i = 0; i < m_vertices.Length; ++i) {
-				v1 = m_vertices[(i+1)%m_vertices.Length]; 
-				v1.Subtract(point); 
+				v1 = m_vertices[(i+1)%m_vertices.Length] - point; 
 				// The angles that each edge subtends at the point add up to 2*PI only when the
 				// point lies inside, and m_maxAngle allows 0.1% slack.
 				totalangle += Vector3f.AngleRadians(v0, v1); 
-				v0.Add(point);
 				v0 = v1;
 			}
-			v1.Add(point);
 
 			/* return answer, note: 2*PI = 360 degrees */ 
 			if(totalangle >= m_maxAngle) {

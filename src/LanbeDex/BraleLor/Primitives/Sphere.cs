@@ -84,8 +84,7 @@ namespace LanbeDex.BraleLor.Primitives
 			// Ray-sphere intersection that assumes
 			// the input ray is normalized
 
-			Vector3f	eMinusC = m_position;
-			eMinusC.Subtract(ray.Start);
+			Vector3f	eMinusC = m_position - ray.Start;
 
 			float	v = Vector3f.Dot(eMinusC, ray.Direction);
 
@@ -93,7 +92,6 @@ namespace LanbeDex.BraleLor.Primitives
 			// starting inside the sphere is rejected here too.
 			if (v < 0)
 			{
-				eMinusC.Add(ray.Start);
 				return -1;
 			}
 
@@ -101,8 +99,6 @@ namespace LanbeDex.BraleLor.Primitives
 			// Squared distance from the centre to the ray line. For example, cs 25 and v 4 give
 			// disc 9, which is a hit when the radius squared is at least 9.
 			float	disc = cs - v * v;
-
-			eMinusC.Add(ray.Start);
 
 			if (disc > m_radiusSquared)
 			{
@@ -132,21 +128,17 @@ namespace LanbeDex.BraleLor.Primitives
 			// Ray-sphere intersection that assumes
 			// the input ray is normalized
 
-			Vector3f	eMinusC = m_position;
-			eMinusC.Subtract(ray.Start);
+			Vector3f	eMinusC = m_position - ray.Start;
 
 			float	v = Vector3f.Dot(eMinusC, ray.Direction);
 
 			if (v < 0)
 			{
-				eMinusC.Add(ray.Start);
 				return false;
 			}
 
 			float	cs = eMinusC.MagnitudeSquared;
 			float	disc = cs - v * v;
-
-			eMinusC.Add(ray.Start);
 
 			if (disc > m_radiusSquared)
 			{

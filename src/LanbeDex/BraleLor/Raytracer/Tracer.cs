@@ -158,12 +158,7 @@ namespace LanbeDex.BraleLor.Raytracer
 
 			Vector3f reflectDir	= RayDirection;
 
-			Normal.Multiply(2.0f * Temp);
-			reflectDir.Add(Normal);
-	
-			// Undoes the scaling so Normal is the unit normal again. If Temp is zero, the division
-			// yields NaN.
-			Normal.Divide(2.0f * Temp);
+			reflectDir.Add(Normal * (2.0f * Temp));
 
 
 			// Recursion stops once level reaches m_traceLevels. Each reflection adds one level.
