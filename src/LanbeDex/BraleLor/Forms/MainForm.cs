@@ -941,12 +941,7 @@ namespace LanbeDex.BraleLor.Forms
 		#region Program Intialization
 		private void LoadDefaultSettings()
 		{
-			traceSettings.ImageWidth	= 640;
-			traceSettings.ImageHeight	= 480;
-			traceSettings.SubPixels		= 4;
-			traceSettings.AntiAlias		= false;
-			traceSettings.TraceLevels	= 10;
-			traceSettings.MaxDepth		= 1e6f;
+			traceSettings.LoadDefaults();
 
 			comboBoxSubpixels.SelectedIndex	= 0;
 			comboBoxDepth.Text				= traceSettings.TraceLevels.ToString();
@@ -957,7 +952,7 @@ namespace LanbeDex.BraleLor.Forms
 
 		private void BuildImageSizes()
 		{
-			// RenderSettings' default size index of 1 is the 640 x 480 that LoadDefaultSettings uses
+			// RenderSettings' default size index of 1 is the 640 x 480 that RayTraceSettings.LoadDefaults uses
 			imageSizes		= new ImageSize[] {
 									new ImageSize(320, 240),
 									new ImageSize(640, 480),
@@ -1033,10 +1028,9 @@ namespace LanbeDex.BraleLor.Forms
 
 			// Image size
 			int sizeIndex						= m_settings.RenderSettings.DefaultImageSizeIndex;
-			traceSettings.ImageWidth			= imageSizes[sizeIndex].Width;
-			traceSettings.ImageHeight			= imageSizes[sizeIndex].Height;
 			bmp									= new Bitmap(imageSizes[sizeIndex].Width, imageSizes[sizeIndex].Height);
 			comboBoxImageSize.SelectedIndex		= sizeIndex;
+			OnImageSizeSelectionChanged(comboBoxImageSize, EventArgs.Empty);
 
 			// Subpixels and trace depth
 			comboBoxSubpixels.Text				= m_settings.RayTracing.SubPixels.ToString();
