@@ -113,24 +113,28 @@ namespace LanbeDex.BraleLor.Primitives {
 		/// <param name="ray">Ray to test against cone</param>
 		/// <returns>Distance to the cone from ray, or -1 if it missed</returns>
 		public override float DistanceToHit( Ray ray ) {
-			float covAngleDegrees = 25;		// Angle sweeping out the cone (angle between the cone's axis and its surface)
-			// Math.Cos takes radians, so the value 25 is used as radians here; the result is
-			// squared to give cos squared.
-			float covAngle = (float) Math.Cos((double)covAngleDegrees );
+			// Angle sweeping out the cone (angle between the cone's axis and its surface), from the
+			// base radius and the height
+			float covAngleDegrees = (float)( Math.Atan2( m_radius, m_height ) * 180.0 / Math.PI );
+			// Math.Cos takes radians, so the degrees are converted; the result is squared to give
+			// cos squared.
+			float covAngle = (float) Math.Cos( covAngleDegrees * Math.PI / 180.0 );
 			covAngle *= covAngle;
 
 			Vector3f axis = (Vector3f)m_baseNormal.Clone();
-			// The axis is unit length after construction through the Up setter or the
-			// four-argument constructor, so this sum is 1 minus cos squared.
-			float a_term = axis.X * axis.X + axis.Y * axis.Y + axis.Z * axis.Z - covAngle; 		// taking out - covAngle makes it a double cone
 
 			Vector3f e = ray.Direction;
-			// The start is offset by a fixed (0, 1, 0), not by m_position.
-			Vector3f f = ray.Start - new Vector3f(0.0f, 1.0f, 0.0f);
+			// The start is taken relative to the apex, which lies the height along the axis from
+			// the base's centre at m_position.
+			Vector3f f = ray.Start - ( m_position + axis * m_height );
+			// The axis is unit length after construction through the Up setter or the
+			// four-argument constructor. A point p is on the (double) cone when
+			// (p.axis)^2 = cos squared * |p|^2; r, s and t are that quadratic's terms.
+			float a_term = Vector3f.Dot( e, axis ), b_term = Vector3f.Dot( f, axis );
 
-			float r = (e.X * e.X + e.Y * e.Y + e.Z * e.Z) * a_term;
-			float s = (e.X * f.X + e.Y * f.Y + e.Z * f.Z) * a_term;
-			float t = (f.X * f.X + f.Y * f.Y + f.Z * f.Z) * a_term;
+			float r = a_term * a_term - (e.X * e.X + e.Y * e.Y + e.Z * e.Z) * covAngle;
+			float s = a_term * b_term - (e.X * f.X + e.Y * f.Y + e.Z * f.Z) * covAngle;
+			float t = b_term * b_term - (f.X * f.X + f.Y * f.Y + f.Z * f.Z) * covAngle;
 
 			float m1 = 0.0f, m2 = 0.0f;
 			if( r != 0 ) {
@@ -138,16 +142,21 @@ namespace LanbeDex.BraleLor.Primitives {
 				if( delta > 0.0f ) {
 					delta = (float) Math.Sqrt( delta );
 					m1 = ( -s + delta ) / r;
-					// Only roots with positive distance and a hit point at z of zero or more
-					// count; the nearer root m1 is tried first.
-					float z = ray.Start.Z + ray.Direction.Z * m1;
+					m2 = ( -s - delta ) / r;
+					if( m2 < m1 ) {
+						float nearer = m2;
+						m2 = m1;
+						m1 = nearer;
+					}
+					// Only roots with positive distance and a hit point between the base and the
+					// apex count; the nearer root m1 is tried first.
+					float z = Vector3f.Dot( ray.Start + e * m1 - m_position, axis );
 
-					if( m1 > 0 && z >= 0 ) {
+					if( m1 > 0 && z >= 0 && z <= m_height ) {
 						return m1;
 					}
-					m2 = ( -s - delta ) / r;
-					z = ray.Start.Z + ray.Direction.Z * m2;
-					if( m2 > 0 && z >= 0 ) {
+					z = Vector3f.Dot( ray.Start + e * m2 - m_position, axis );
+					if( m2 > 0 && z >= 0 && z <= m_height ) {
 						return m2;
 					}
 				}
@@ -176,8 +185,12 @@ namespace LanbeDex.BraleLor.Primitives {
 		/// <param name="Point">Point on the cone</param>
 		/// <returns>Normal</returns>
 		public override Vector3f NormalAtPoint( Vector3f Point ) {
-			// Every point reports the same upward normal, whatever the axis.
-			return new Vector3f(0.0f, 1.0f, 0.0f);
+			// From the apex to the point, less the part along the axis that makes it square to
+			// the surface.
+			Vector3f fromApex = Point - ( m_position + m_baseNormal * m_height );
+			Vector3f normal = fromApex - m_baseNormal * ( fromApex.MagnitudeSquared / Vector3f.Dot( fromApex, m_baseNormal ) );
+			normal.Normalize();
+			return normal;
 		}
 		#endregion
 	}
