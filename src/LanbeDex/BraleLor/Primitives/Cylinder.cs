@@ -181,8 +181,10 @@ namespace LanbeDex.BraleLor.Primitives {
 				// only when Capped is set at this point.
 				m_topCap = new Disc( m_topPos, m_axis, m_radius * 1.01f );
 				m_topCap.Material = this.m_material;
+				m_topCap.DoPreRenderCalculations();
 				m_baseCap = new Disc( m_position, m_inverseAxis, m_radius * 1.01f );
 				m_baseCap.Material = this.m_material;
+				m_baseCap.DoPreRenderCalculations();
 			}
 		}
 
@@ -236,15 +238,17 @@ namespace LanbeDex.BraleLor.Primitives {
 				
 			float pointAngle = Vector3f.Dot( m_axis, closePoint );
 
-			// The hit height along the axis must lie in 0 to m_height, with tolerance, for it to
-			// count as the outer wall.
-			if( pointAngle  >= -m_tolerance && pointAngle <= m_height + m_tolerance ) {
+			// The hit must lie ahead of the ray start, and its height along the axis in 0 to
+			// m_height, with tolerance, for it to count as the outer wall.
+			if( baseDist > 0 && pointAngle  >= -m_tolerance && pointAngle <= m_height + m_tolerance ) {
 				//We actually hit it, yippee!
 				intersect = IntersectionArea.OuterSide;
 			} else {
-				// Not capped, which means this ray might have hit the inside of the cylinder
-				if( !m_capped ) {
-					// Without caps, the far root can hit the inside wall through an open end.
+				// Not capped, or starting inside, which means this ray might have hit the inside of
+				// the cylinder
+				if( !m_capped || baseDist <= 0 ) {
+					// Without caps, the far root can hit the inside wall through an open end; a ray
+					// starting inside meets the inside wall there too.
 					float t1 = (-a+distance)/(b+b);
 
 					// Now test it for closeness

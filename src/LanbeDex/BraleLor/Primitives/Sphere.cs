@@ -75,7 +75,8 @@ namespace LanbeDex.BraleLor.Primitives
 		#region Public Methods
 
 		/// <summary>
-		/// Returns the distance along the ray to the nearer surface point, or -1 when the sphere is
+		/// Returns the distance along the ray to the nearer surface point ahead of the start (the far
+		/// one for a start inside), or -1 when the sphere is
 		/// missed or its centre lies behind the ray start. The direction must be unit length for
 		/// the distance to be correct.
 		/// </summary>
@@ -103,6 +104,13 @@ namespace LanbeDex.BraleLor.Primitives
 			if (disc > m_radiusSquared)
 			{
 				return -1;
+			}
+
+			// A ray starting inside the sphere, with the centre ahead, meets it on the way out,
+			// at the far root, as IsHit says.
+			if (cs < m_radiusSquared)
+			{
+				return (v + (float)Math.Sqrt((m_radiusSquared - disc)));
 			}
 
 			return (v - (float)Math.Sqrt((m_radiusSquared - disc)));
