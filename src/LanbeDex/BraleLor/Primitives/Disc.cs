@@ -113,16 +113,11 @@ namespace LanbeDex.BraleLor.Primitives {
 			if( float.IsNaN( dist ) || float.IsInfinity( dist ) || dist <= 0 ) {
 				return -1;
 			}
-			// hit refers to ray.Direction itself, so the steps after the squared-distance test
-			// undo the changes to restore it.
-			Vector3f hit = ray.Direction;
-			hit.Multiply( dist );
+			// hit is a new vector, so the ray's direction stays as it was.
+			Vector3f hit = ray.Direction * dist;
 			hit.Add( ray.Start );
 			hit.Subtract( m_position );
 			float hitDist = hit.MagnitudeSquared;
-			hit.Add( m_position );
-			hit.Subtract( ray.Start );
-			hit.Divide( dist );
 
 			// Squared distances are compared so no square root is needed.
 			if( hitDist <= m_radiusSquared ) {
@@ -153,14 +148,10 @@ namespace LanbeDex.BraleLor.Primitives {
 			if( float.IsNaN( dist ) || float.IsInfinity( dist ) || dist <= 0 ) {
 				return false;
 			}
-			Vector3f hit = ray.Direction;
-			hit.Multiply( dist );
+			Vector3f hit = ray.Direction * dist;
 			hit.Add( ray.Start );
 			hit.Subtract( m_position );
 			float hitDist = hit.MagnitudeSquared;
-			hit.Add( m_position );
-			hit.Subtract( ray.Start );
-			hit.Divide( dist );
 
 			if( hitDist <= m_radiusSquared ) {
 				return true;

@@ -103,9 +103,12 @@ namespace LanbeDex.BraleLor.Primitives {
 		/// <returns>Distance from the ray's origin, or -1 if the ray missed the plane</returns>
 		public override float DistanceToHit( Ray ray ) {
 			// Solves dot(start + t*dir, n) = m_distance for t. A ray parallel to the plane divides
-			// by zero and gives infinity or NaN rather than -1.
+			// by zero, and its infinity or NaN is a miss.
 			float result = (float)(Vector3f.Dot( ray.Start, m_normal ) - m_distance )
 					/ -Vector3f.Dot( m_normal, ray.Direction );
+			if( float.IsNaN( result ) || float.IsInfinity( result ) ) {
+				return -1;
+			}
 			return result;
 		}
 

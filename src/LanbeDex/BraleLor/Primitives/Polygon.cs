@@ -154,15 +154,12 @@ namespace LanbeDex.BraleLor.Primitives
 			// Now we test whether the plane hit occurred inside the polygon
 			// because we know that if it did, the ray must have hit the polygon as well.
 			// Way cool.
-			ray.Direction.Multiply( result );
-			ray.Direction.Add( ray.Start );
-			if( PointIsInPolygon( ray.Direction ) ) {
-				ray.Direction.Subtract( ray.Start );
-				ray.Direction.Divide( result );
+			// The hit point is a new vector, so the ray's direction stays as it was.
+			Vector3f hit = ray.Direction * result;
+			hit.Add( ray.Start );
+			if( PointIsInPolygon( hit ) ) {
 				return result;
 			} else {
-				ray.Direction.Subtract( ray.Start );
-				ray.Direction.Divide( result );
 				return -1;
 			}
 		}
