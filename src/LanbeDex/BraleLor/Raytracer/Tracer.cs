@@ -119,7 +119,7 @@ namespace LanbeDex.BraleLor.Raytracer
 				Point.Add(ray.Direction * (0.999f * Distance));
 
 
-				return GetColorOfRayFromLight(Closest, Point, ray.Direction, level);		
+				return GetColorOfRayFromLight(Closest, Point, ray.Direction, Distance, level);		
 			}
 			else
 			{
@@ -144,7 +144,7 @@ namespace LanbeDex.BraleLor.Raytracer
 			return m_scene.BackgroundColor;		
 		}
 
-		private Color4f GetColorOfRayFromLight(Shape S, Vector3f Point, Vector3f RayDirection, int level)
+		private Color4f GetColorOfRayFromLight(Shape S, Vector3f Point, Vector3f RayDirection, float HitDistance, int level)
 		{
 			Material		M		= S.GetMaterialAtPoint(Point);
 			Color4f			Color	= new Color4f(0.0f, 0.0f, 0.0f);
@@ -156,7 +156,8 @@ namespace LanbeDex.BraleLor.Raytracer
 			// is d + 2(-d·n)n.
 			float 	 Temp		= -Vector3f.Dot(RayDirection, Normal);
 
-			Vector3f reflectDir	= RayDirection;
+			// A copy, so the incoming direction stays as it was for the caller and the refraction
+			Vector3f reflectDir	= (Vector3f)RayDirection.Clone();
 
 			reflectDir.Add(Normal * (2.0f * Temp));
 
@@ -263,13 +264,16 @@ namespace LanbeDex.BraleLor.Raytracer
 				// the ray passes straight through.
 				float aV 			= 1.0f - (refractivity / newRefractivity) * (refractivity / newRefractivity) * (1.0f - cInd * cInd);
 				float sqr 			= (float)Math.Sqrt(aV);
+				// A ray leaving the shape runs along the outward normal; the root then takes the
+				// other sign, as it would for the normal turned to face the ray.
+				if (cInd > 0)
+					sqr 			= -sqr;
 
 				Vector3f	refractDir = RayDirection * (refractivity / newRefractivity) - Normal * (sqr + (refractivity / newRefractivity * cInd));
 				
-				// Undoes the 0.999 pull-back and nudges the point slightly past the surface. This
-				// scales the absolute position, so the offset grows with the distance from the
-				// origin.
-				Ray			ray			= new Ray(Point / 0.999f * 1.0001f, refractDir);
+				// Undoes the 0.999 pull-back along the incoming ray and nudges the point slightly
+				// past the surface, by a ten-thousandth of the hit's distance.
+				Ray			ray			= new Ray(Point + RayDirection * (0.0011f * HitDistance), refractDir);
 				Color4f		trColor2	= GetColorOfRay(ray, level + 1);
 
 				trColor		= trColor2 * (1.0f - M.Opacity);
