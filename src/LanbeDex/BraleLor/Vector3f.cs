@@ -285,12 +285,12 @@ namespace LanbeDex.BraleLor
 			float dot = Dot(Vector1, Vector2);						//calculate dot-product
 			float len = (Vector1.Magnitude * Vector2.Magnitude);	//lengths of two vectors multiplied
 
-			// Acos is only defined on [-1, 1]; rounding can push dot/len just past 1 for parallel
-			// vectors, and a zero-length vector makes len zero. Both cases give NaN here.
-			double angle = Math.Acos(dot / len);
+			// Acos is only defined on [-1, 1]; rounding can push dot/len just past 1 or -1 for
+			// parallel or opposite vectors, so it is clamped. A zero-length vector makes len zero
+			// and gives NaN.
+			double angle = Math.Acos(Math.Max(-1.0, Math.Min(1.0, dot / len)));
 
-			// A NaN angle is reported as zero, so a zero-length input and two parallel vectors
-			// give the same result.
+			// A NaN angle, from a zero-length input, is reported as zero.
 			if (Double.IsNaN(angle))
 			{
 				return 0;

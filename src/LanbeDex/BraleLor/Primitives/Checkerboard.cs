@@ -48,8 +48,7 @@ namespace LanbeDex.BraleLor.Primitives {
 			}
 			set {
 				m_tileSize = value;
-				// Negative sizes are clamped to zero, so the check in DoPreRenderCalculations only
-				// catches values set through the constructor or the field.
+				// Negative sizes are clamped to zero, which DoPreRenderCalculations refuses.
 				if( m_tileSize < 0 ) {
 					m_tileSize = 0;
 				}
@@ -95,10 +94,10 @@ namespace LanbeDex.BraleLor.Primitives {
 		/// <param name="Point">The point on the plane's surface to get the color at</param>
 		/// <returns>Material to use for rendering</returns>
 		public override Material GetMaterialAtPoint( Vector3f Point ) {
-			// The +1 shifts tile indices so that cast truncation toward zero does not merge the
-			// two tiles either side of the origin; a tile size of 0 divides by zero here.
-			int x = (int)( ( Point.X - m_position.X ) / m_tileSize ) + 1;
-			int z = (int)( ( Point.Z - m_position.Z ) / m_tileSize ) + 1;
+			// Math.Floor keeps the two tiles either side of the origin apart, where a cast would
+			// truncate both toward zero; DoPreRenderCalculations refuses a tile size of 0.
+			int x = (int)Math.Floor( ( Point.X - m_position.X ) / m_tileSize ) + 1;
+			int z = (int)Math.Floor( ( Point.Z - m_position.Z ) / m_tileSize ) + 1;
 
 			// Folding negatives keeps the parity of x and z, since -3 % 2 and 3 % 2 only agree
 			// after x is made positive.
@@ -123,8 +122,8 @@ namespace LanbeDex.BraleLor.Primitives {
 		/// Does some pre-computation and error checking before rendering starts.
 		/// </summary>
 		public override void DoPreRenderCalculations(  ) {
-			if( m_tileSize < 0 ) {
-				throw new BadlyFormedObjectException( m_name, "A checkerboard's tile size cannot be negative" );
+			if( m_tileSize <= 0 ) {
+				throw new BadlyFormedObjectException( m_name, "A checkerboard's tile size must be greater than zero" );
 			}
 			// The base call normalizes the normal and recomputes the plane distance.
 			base.DoPreRenderCalculations();
