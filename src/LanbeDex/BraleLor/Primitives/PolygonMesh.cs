@@ -1,6 +1,7 @@
 #region usings
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
 using LanbeDex.BraleLor.Raytracer;
@@ -96,8 +97,7 @@ namespace LanbeDex.BraleLor.Primitives {
 			float minX = Single.MaxValue, maxX = Single.MinValue,
 				minY = Single.MaxValue, maxY = Single.MinValue,
 				minZ = Single.MaxValue, maxZ = Single.MinValue;
-			// File.OpenRead throws rather than returning null, and errors on the header line
-			// happen outside the try.
+			// File.OpenRead throws rather than returning null.
 			FileStream fstream = File.OpenRead( filename );
 			if( fstream == null ) {
 				return false;
@@ -105,6 +105,7 @@ namespace LanbeDex.BraleLor.Primitives {
 			string[] strs;
 			StreamReader reader = new StreamReader( fstream );
 
+			try {
 			//Read in # polys, points
 			string line = reader.ReadLine();
 			strs = line.Split( ' ', '\t' );
@@ -120,7 +121,6 @@ namespace LanbeDex.BraleLor.Primitives {
 				return false;
 			}
 
-			try {
 			//Read in vertices
 			m_vertices = new Vector3f[numVertices];
 			for( int i = 0; i < numVertices; i++ ) {
@@ -128,9 +128,9 @@ namespace LanbeDex.BraleLor.Primitives {
 				strs = line.Split( ' ', '\t' );
 				strs = RemoveEmpty( strs );
 				Vector3f newVec = new Vector3f();
-				newVec.X = float.Parse( strs[0] );
-				newVec.Y = float.Parse( strs[1] );
-				newVec.Z = float.Parse( strs[2] );
+				newVec.X = float.Parse( strs[0], CultureInfo.InvariantCulture );
+				newVec.Y = float.Parse( strs[1], CultureInfo.InvariantCulture );
+				newVec.Z = float.Parse( strs[2], CultureInfo.InvariantCulture );
 
 				if( newVec.X < minX ) {
 					minX = newVec.X;
@@ -227,9 +227,11 @@ namespace LanbeDex.BraleLor.Primitives {
 				throw new BadlyFormedObjectException( m_name, "There is no file associated with this mesh" );
 			}
 			if( !m_loaded ) {
-				// m_loaded is never set to true, so this reload runs every time, and its false
-				// result is ignored.
-				LoadFromFile( m_originalFilename );
+				// m_loaded is never set to true, so this reload runs every time. A file that is gone
+				// or that does not read as a mesh is a scene error.
+				if( !File.Exists( m_originalFilename ) || !LoadFromFile( m_originalFilename ) ) {
+					throw new BadlyFormedObjectException( m_name, "The mesh file " + m_originalFilename + " cannot be read" );
+				}
 			}
 			foreach( Polygon poly in m_polygons ) {
 				poly.DoPreRenderCalculations();

@@ -257,6 +257,7 @@ namespace LanbeDex.BraleLor.Raytracer
 			Material.m_specularCoefficient		= this.m_specularCoefficient;
 			Material.m_specularColor			= (Color4f)this.m_specularColor.Clone();
 			Material.m_opacity					= this.m_opacity;
+			Material.m_name						= this.m_name;
 
 
 
