@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Soap;
+using System.Threading;
 using System.Windows.Forms;
 using LanbeDex.BraleLor.Forms;
 using LanbeDex.BraleLor.Primitives;
@@ -29,7 +31,87 @@ namespace LanbeDex.BraleLor.Tests
 		}
 
 		[Fact]
-		public void ARayParallelToAFlatShapeMissesItAndKeepsItsDirection()
+		public void AFullyTransparentSphereShowsWhatLiesBehindItAndLeavesTheRayAsItWas()
+		{
+			Scene scene = new Scene();
+			scene.Camera = new Camera(new Vector3f(0, 1, -5));
+			Sphere sphere = new Sphere(new Vector3f(0, 1, 20), 1);
+			sphere.Material.Opacity = 0;
+			sphere.Material.Reflectivity = 0;
+			Sphere mirror = new Sphere(new Vector3f(5, 1, 20), 1);
+			scene.AddShape(sphere);
+			scene.AddShape(mirror);
+			RayTraceSettings settings = new RayTraceSettings();
+			settings.LoadDefaults();
+			Tracer tracer = new Tracer(settings, scene);
+			tracer.DoPreRenderCalculations();
+
+			// In through the front, out through the back, on a ray running towards the origin
+			Assert.Equal(scene.BackgroundColor.ToString(), tracer.GetColorOfRay(new Ray(new Vector3f(0, 1, 40), new Vector3f(0, 0, -1))).ToString());
+
+			// A reflection leaves the direction of the ray that met the shape
+			Ray ray = new Ray(new Vector3f(5, 1, -5), new Vector3f(0.01f, 0, 1));
+			string direction = ray.Direction.ToString();
+			tracer.GetColorOfRay(ray);
+			Assert.Equal(direction, ray.Direction.ToString());
+		}
+
+		[Fact]
+		public void AConeStandsOnItsBaseAndEndsAtItsApexWhereverItIs()
+		{
+			// Base of radius 1 centred on (3, 0, 0), apex at (3, 2, 0)
+			Cone cone = new Cone(new Vector3f(3, 0, 0), new Vector3f(0, 1, 0), 1, 2);
+			cone.DoPreRenderCalculations();
+
+			// Half way up the radius is 0.5: the near side, not the far one
+			Assert.Equal(4.5f, cone.DistanceToHit(new Ray(new Vector3f(3, 1, -5), new Vector3f(0, 0, 1))), 3);
+			Vector3f normal = cone.NormalAtPoint(new Vector3f(3, 1, -0.5f));
+			Assert.Equal(new float[] { 0, 0.447f, -0.894f }, new float[] { normal.X, (float)Math.Round(normal.Y, 3), (float)Math.Round(normal.Z, 3) });
+
+			// Above the apex, and beside the cone
+			Assert.Equal(-1, cone.DistanceToHit(new Ray(new Vector3f(3, 2.5f, -5), new Vector3f(0, 0, 1))));
+			Assert.False(cone.IsHit(new Ray(new Vector3f(0, 1, -5), new Vector3f(0, 0, 1))));
+		}
+
+		[Fact]
+		public void ARayFromInsideOrAboveMeetsTheSurfaceWhereItStands()
+		{
+			Sphere sphere = new Sphere();
+			sphere.DoPreRenderCalculations();
+			Ray fromInside = new Ray(new Vector3f(0, 0, -0.5f), new Vector3f(0, 0, 1));
+			Assert.True(sphere.IsHit(fromInside));
+			Assert.Equal(1.5f, sphere.DistanceToHit(fromInside), 3);
+
+			// The inner wall of an open cylinder, and its normal facing in
+			Cylinder cylinder = new Cylinder();
+			cylinder.DoPreRenderCalculations();
+			Assert.Equal(1, cylinder.DistanceToHit(new Ray(new Vector3f(0, 0.5f, 0), new Vector3f(1, 0, 0))), 3);
+			Assert.Equal(-1, cylinder.NormalAtPoint(new Vector3f(1, 0.5f, 0)).X, 3);
+
+			// The top cap of a capped cylinder stands at its height, not at its base
+			cylinder.Capped = true;
+			cylinder.DoPreRenderCalculations();
+			Assert.Equal(Math.Sqrt(17), cylinder.DistanceToHit(new Ray(new Vector3f(0.5f, 5, -1), new Vector3f(0, -4, 1))), 3);
+		}
+
+		[Fact]
+		public void TheCheckerboardsTilesEitherSideOfItsOriginDifferAndOppositeVectorsAreHalfATurnApart()
+		{
+			Checkerboard board = new Checkerboard();
+			board.DoPreRenderCalculations();
+			Assert.NotSame(board.GetMaterialAtPoint(new Vector3f(-0.5f, 0, 0.5f)), board.GetMaterialAtPoint(new Vector3f(0.5f, 0, 0.5f)));
+			Assert.NotSame(board.GetMaterialAtPoint(new Vector3f(0.5f, 0, -0.5f)), board.GetMaterialAtPoint(new Vector3f(0.5f, 0, 0.5f)));
+
+			// A tile size of 0 is the render's "Scene error"
+			board.TileSize = -1;
+			Assert.Throws<BadlyFormedObjectException>(delegate { board.DoPreRenderCalculations(); });
+
+			// Rounding takes the cosine of these just past -1
+			Assert.Equal(Math.PI, Vector3f.AngleRadians(new Vector3f(6.4f, 0.3f, 2.5f), new Vector3f(-6.4f, -0.3f, -2.5f)), 5);
+		}
+
+		[Fact]
+		public void AFlatShapesHitTestKeepsTheRaysDirection()
 		{
 			Polygon polygon = new Polygon(new Vector3f[] { new Vector3f(-1, 0, -1), new Vector3f(1, 0, -1), new Vector3f(0, 0, 1) });
 			Disc disc = new Disc();
@@ -45,6 +127,16 @@ namespace LanbeDex.BraleLor.Tests
 				Assert.False(disc.IsHit(ray));
 				Assert.Equal("[1.0 0.0 0.0]", ray.Direction.ToString());
 			}
+
+			// A ray that meets them, to the last bit
+			Ray hit = new Ray(new Vector3f(0.1f, 3, -0.7f), new Vector3f(0.03f, -1, 0.11f));
+			float[] direction = { hit.Direction.X, hit.Direction.Y, hit.Direction.Z };
+			for (int i = 0; i < 10; i++)
+			{
+				Assert.True(polygon.DistanceToHit(hit) > 0);
+				Assert.True(disc.DistanceToHit(hit) > 0 && disc.IsHit(hit));
+			}
+			Assert.Equal(direction, new float[] { hit.Direction.X, hit.Direction.Y, hit.Direction.Z });
 		}
 
 		[Fact]
@@ -69,13 +161,22 @@ namespace LanbeDex.BraleLor.Tests
 		[Fact]
 		public void ARayTowardsAMeshCornerHitsIt()
 		{
-			// A cube from -2 to 2: 8 vertices, 12 triangles
+			// A cube from -2 to 2: 8 vertices, 12 triangles, read where the decimal mark is a comma
 			string file = Path.GetTempFileName();
-			File.WriteAllText(file, "8 12\n-2 -2 -2\n2 -2 -2\n2 2 -2\n-2 2 -2\n-2 -2 2\n2 -2 2\n2 2 2\n-2 2 2\n"
+			File.WriteAllText(file, "8 12\n-2.0 -2 -2\n2.0 -2 -2\n2 2 -2\n-2 2 -2\n-2 -2 2\n2 -2 2\n2 2 2\n-2 2 2\n"
 				+ "3 1 2 3\n3 1 3 4\n3 5 7 6\n3 5 8 7\n3 1 4 8\n3 1 8 5\n3 2 6 7\n3 2 7 3\n3 1 5 6\n3 1 6 2\n3 4 3 7\n3 4 7 8\n");
 			PolygonMesh mesh = new PolygonMesh();
-			mesh.OriginalFilename = file;
-			mesh.DoPreRenderCalculations();
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+			try
+			{
+				mesh.OriginalFilename = file;
+				mesh.DoPreRenderCalculations();
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 			File.Delete(file);
 			Assert.Equal(8, mesh.NumVertices);
 			Assert.Equal(12, mesh.NumPolygons);
