@@ -1006,6 +1006,10 @@ namespace LanbeDex.BraleLor.Forms
 			catch(System.IO.DirectoryNotFoundException)
 			{
 			}
+			catch(System.Runtime.Serialization.SerializationException)
+			{
+				// A file that is not a settings file of this version leaves the defaults
+			}
 			catch(UnauthorizedAccessException)
 			{
 				System.Windows.Forms.MessageBox.Show("You do not have permission to read from your user-settings directory. Contact your administrator. BraleLor will use default settings.");
@@ -1436,9 +1440,7 @@ namespace LanbeDex.BraleLor.Forms
 			if (m_scene.Filename == null)
 				return SaveSceneAs();
 
-			Save();
-
-			return true;			
+			return Save();
 		}
 
 		private bool SaveSceneAs()
@@ -1450,9 +1452,8 @@ namespace LanbeDex.BraleLor.Forms
 			if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 			{
 				m_scene.Filename	= dlg.FileName;
-				Save();
 
-				return true;
+				return Save();
 			}
 			else
 				return false;
@@ -1510,7 +1511,10 @@ namespace LanbeDex.BraleLor.Forms
 			}
 		}
 
-		private void Save()
+		/// <summary>
+		/// Writes the scene to its file; false, after a message, when it could not be written.
+		/// </summary>
+		private bool Save()
 		{
 			System.IO.Stream				s = null;
 
@@ -1533,10 +1537,12 @@ namespace LanbeDex.BraleLor.Forms
 
 				UpdateTitleBar();
 
+				return true;
 			}
 			catch(System.Exception e)
 			{
 				System.Windows.Forms.MessageBox.Show(e.Message);
+				return false;
 			}
 			finally
 			{
@@ -1566,6 +1572,7 @@ namespace LanbeDex.BraleLor.Forms
 
 					System.Runtime.Serialization.Formatters.Soap.SoapFormatter	sf;
 					sf						= new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
+					sf.Binder				= new global::BraleLor.SceneBinder();
 
 					lock(sceneLock)
 					{
@@ -1673,6 +1680,8 @@ namespace LanbeDex.BraleLor.Forms
 			renderStartedHandler.Invoke(this, EventArgs.Empty);
 		
 			tracer					= new Tracer(traceSettings, m_scene);			
+			// Reset here, not in the thread, so a Stop at once waits for this render
+			renderProcDone.Reset();
 			renderThread.Start();
 		}
 
@@ -1691,15 +1700,22 @@ namespace LanbeDex.BraleLor.Forms
 			}
 		}
 
+		/// <summary>
+		/// The render thread. It leaves the window's controls to the window's own thread, through
+		/// BeginInvoke.
+		/// </summary>
 		private void RenderProc()
 		{
-			renderProcDone.Reset();
-
 			int width	= this.traceSettings.ImageWidth;
 			int height	= this.traceSettings.ImageHeight;
 
-			// Create a new bitmap
-			bmp			= new System.Drawing.Bitmap(width, height);
+			// Create a new bitmap, and free the last one
+			lock(bmpLock)
+			{
+				if (bmp != null)
+					bmp.Dispose();
+				bmp			= new System.Drawing.Bitmap(width, height);
+			}
 
 			// Reset the statistics
 			Stats.NumberOfPixels	= width*height;
@@ -1730,7 +1746,7 @@ namespace LanbeDex.BraleLor.Forms
 						}
 				}
 			}
-			pictureBox1.Refresh();
+			BeginInvoke(new MethodInvoker(pictureBox1.Refresh));
 
 			// Now do the slow trace
 			Stats.Reset();
@@ -1769,7 +1785,7 @@ namespace LanbeDex.BraleLor.Forms
 					}
 
 					Stats.NumberOfLinesTraced++;
-					UpdateDisplay(y);
+					BeginInvoke(new Action<int>(UpdateDisplay), y);
 				}
 			}
 			else
@@ -1791,14 +1807,14 @@ namespace LanbeDex.BraleLor.Forms
 					}
 
 					Stats.NumberOfLinesTraced++;
-					UpdateDisplay(y);
+					BeginInvoke(new Action<int>(UpdateDisplay), y);
 				}
 			}
 			// One last finish time in case it gets stopped, so we can save the stats
 			Stats.FinishTime		= DateTime.Now;
 
 			renderProcDone.Set();
-			renderFinishedHandler.Invoke(this, EventArgs.Empty);
+			BeginInvoke(renderFinishedHandler, this, EventArgs.Empty);
 		}
 
 		/// <summary>
