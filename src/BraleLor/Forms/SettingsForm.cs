@@ -171,7 +171,8 @@ namespace BraleLor.Forms {
 
 		/// <summary>
 		/// Saves program, ray tracing and render settings in that order and stops at the first
-		/// ArgumentException. Pages saved before the failure keep their new values.
+		/// ArgumentException, whose page it selects. Pages saved before the failure keep their new
+		/// values.
 		/// </summary>
 		private bool SaveSettings() {
 			string strMsg = null;
@@ -180,7 +181,7 @@ namespace BraleLor.Forms {
 			try {
 				progCtrl.SaveSettings();
 			} catch(ArgumentException ex) {
-				this.progCtrl.Show();
+				this.tocListView.Items[0].Selected = true;
 				strMsg = ex.Message;
 				failed = true;
 			}
@@ -188,7 +189,7 @@ namespace BraleLor.Forms {
 				try {
 					traceCtrl.SaveSettings();
 				} catch(ArgumentException ex) {
-					this.traceCtrl.Show();
+					this.tocListView.Items[1].Selected = true;
 					strMsg = ex.Message;
 					failed = true;
 				}
@@ -197,7 +198,7 @@ namespace BraleLor.Forms {
 				try {
 					renderCtrl.SaveSettings();
 				} catch(ArgumentException ex) {
-					this.renderCtrl.Show();
+					this.tocListView.Items[2].Selected = true;
 					strMsg = ex.Message;
 					failed = true;
 				}
@@ -234,8 +235,13 @@ namespace BraleLor.Forms {
 			}
 		}
 
+		/// <summary>
+		/// Cancels the close that follows a failed OK, and that one only, so the close box can
+		/// still close the dialog.
+		/// </summary>
 		private void OnClosing(object sender, System.ComponentModel.CancelEventArgs e) {
 			e.Cancel = this.closeCanceled;
+			this.closeCanceled = false;
 		}
 
 		/// <summary>
