@@ -58,9 +58,16 @@ namespace LanbeDex.BraleLor
 				}
 			}
 
-			if (ofd.ShowDialog() == DialogResult.OK)
+			try
 			{
-				return ofd.FileName;
+				if (ofd.ShowDialog() == DialogResult.OK)
+				{
+					return ofd.FileName;
+				}
+			}
+			finally
+			{
+				ofd.Dispose();
 			}
 			// On cancel the base editor returns the unchanged value.
 			return base.EditValue (context, provider, value);
