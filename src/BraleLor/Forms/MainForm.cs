@@ -532,7 +532,7 @@ namespace BraleLor.Forms
 			// menuItemEditPaste
 			// 
 			this.menuItemEditPaste.Index = 2;
-			this.menuItemEditPaste.Shortcut = System.Windows.Forms.Shortcut.CtrlP;
+			this.menuItemEditPaste.Shortcut = System.Windows.Forms.Shortcut.CtrlV;
 			this.menuItemEditPaste.Text = "&Paste";
 			// 
 			// menuItem4
@@ -855,6 +855,7 @@ namespace BraleLor.Forms
 			// 
 			this.menuItemRemoveAllLights.Index = 1;
 			this.menuItemRemoveAllLights.Text = "&Remove All Lights";
+			this.menuItemRemoveAllLights.Click += new System.EventHandler(this.OnRemoveAllLights);
 			// 
 			// label3
 			// 
@@ -1054,6 +1055,10 @@ namespace BraleLor.Forms
 			}
 			catch (DirectoryNotFoundException)
 			{
+			}
+			catch (SerializationException)
+			{
+				// A file that is not a settings file of this version leaves the defaults
 			}
 			catch (UnauthorizedAccessException)
 			{
@@ -1780,8 +1785,7 @@ namespace BraleLor.Forms
 			}
 
 			// Save it!
-			Save();
-			return true;
+			return Save();
 		}
 
 		private bool SaveSceneAs()
@@ -1795,8 +1799,7 @@ namespace BraleLor.Forms
 				m_scene.Filename = sfd.FileName;
 				// Must save to avoid confusion from user (and avoid
 				// the cancel option from showing next time)
-				Save();
-				return true;
+				return Save();
 			}
 			else
 			{
@@ -1872,7 +1875,10 @@ namespace BraleLor.Forms
 			return retVal;
 		}
 
-		private void Save()
+		/// <summary>
+		/// Writes the scene to its file; false, after a message, when it could not be written.
+		/// </summary>
+		private bool Save()
 		{
 			Stream stream = null;
 
@@ -1890,10 +1896,12 @@ namespace BraleLor.Forms
 					m_isDirty = false;
 				}
 				UpdateTitleBar();
+				return true;
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message);
+				return false;
 			}
 			finally
 			{
@@ -1929,6 +1937,7 @@ namespace BraleLor.Forms
 					stream = File.OpenRead(ofd.FileName);
 
 					IFormatter formatter = new BinaryFormatter();
+					formatter.Binder = new SceneBinder();
 
 					lock (sceneLock)
 					{
@@ -2189,6 +2198,8 @@ namespace BraleLor.Forms
 
 			tracer = new Tracer(m_scene, m_settings.RayTracing);
 
+			// Reset here, not in the thread, so a Stop at once waits for this render
+			renderProcDone.Reset();
 			renderThread.Start();
 		}
 
@@ -2214,17 +2225,21 @@ namespace BraleLor.Forms
 		/// <summary>
 		/// This function is basically the 'boot'
 		/// of the thread... it should never end
-		/// normally...
+		/// normally... It leaves the window's controls to the window's own
+		/// thread, through BeginInvoke.
 		/// </summary>
 		private void RenderProc()
 		{
-			renderProcDone.Reset();
-
-			// Create a new bitmap of the proper size
+			// Create a new bitmap of the proper size, and free the last one
 			int width = m_settings.RayTracing.ImageWidth;
 			int height = m_settings.RayTracing.ImageHeight;
 
-			bmp = new Bitmap(width, height);
+			lock (bmpLock)
+			{
+				if (bmp != null)
+					bmp.Dispose();
+				bmp = new Bitmap(width, height);
+			}
 
 			Stats.NumberOfPixels = width * height;
 
@@ -2331,17 +2346,21 @@ namespace BraleLor.Forms
 						&&
 						(y % m_settings.RenderSettings.DisplayUpdateFrequency) == 0)
 					{
-						pictureBox1.Refresh();
+						BeginInvoke(new MethodInvoker(pictureBox1.Refresh));
 
 						Stats.FinishTime = DateTime.Now;
-						DisplayStats();
+						BeginInvoke(new MethodInvoker(DisplayStats));
 
-						UpdateTitleBar();
+						BeginInvoke(new MethodInvoker(UpdateTitleBar));
 					}
 				}
 			}
-			catch (Exception)
+			catch (ThreadAbortException)
 			{
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, "Render error");
 			}
 			catch
 			{
@@ -2350,7 +2369,7 @@ namespace BraleLor.Forms
 			Stats.FinishTime = DateTime.Now;
 
 			renderProcDone.Set();
-			RenderFinished(this, EventArgs.Empty);
+			BeginInvoke(RenderFinished, this, EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -2448,7 +2467,7 @@ namespace BraleLor.Forms
 
 			statusBarPanelPixelsPerSecond.Text =
 				String.Format("{0:n2} pixels/sec",
-				(float)Stats.NumberOfPixels / (float)Stats.ElapsedTime.Seconds
+				(float)Stats.NumberOfPixels / (float)Stats.ElapsedTime.TotalSeconds
 				);
 
 			statusBarPanelRaysPerSecond.Text =
