@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Soap;
 using System.Threading;
 using System.Windows.Forms;
 using LanbeDex.BraleLor;
@@ -35,7 +36,14 @@ namespace LanbeDex.BraleLor.Tests
 		{
 			using (MainForm form = Program.Start())
 			{
+				// The title, the picture and the status bar change on the window's own thread
+				Thread window = Thread.CurrentThread;
+				bool elsewhere = false;
+				form.TextChanged += delegate { elsewhere |= Thread.CurrentThread != window; };
+				Program.Get<PictureBox>(form, "pictureBox1").Paint += delegate { elsewhere |= Thread.CurrentThread != window; };
+
 				Program.Render(form);
+				Assert.False(elsewhere);
 				Bitmap bmp = Program.Get<Bitmap>(form, "bmp");
 
 				// The sphere at (0, 0, 2) seen from (0, 1, -5) covers the middle of the picture just
@@ -135,7 +143,7 @@ namespace LanbeDex.BraleLor.Tests
 			{
 				Program.ChooseSmallImage(form);
 				Program.Render(form);
-				Bitmap plain = Program.Get<Bitmap>(form, "bmp");
+				Bitmap plain = (Bitmap)Program.Get<Bitmap>(form, "bmp").Clone();
 
 				ToolBarButton button = Program.Get<ToolBarButton>(form, "toolBarButtonAntiAlias");
 				button.Pushed = true;
@@ -227,6 +235,20 @@ namespace LanbeDex.BraleLor.Tests
 				Program.Call(form, "menuItemNewScene_Click", form, EventArgs.Empty);
 				Assert.Same(scene, Program.Get<Scene>(form, "m_scene"));
 
+				// Yes, where the file cannot be written: the error, and the scene stays
+				scene = Program.Get<Scene>(form, "m_scene");
+				scene.Filename = Path.Combine(Path.GetTempPath(), "BraleLor.Tests.NoSuchFolder", "scene.bray");
+				bool told = false;
+				Program.OnDialog("MessageBoxForm", delegate(Form box)
+				{
+					Program.OnDialog("MessageBoxForm", delegate(Form error) { told = true; Program.Press(error, "OK"); });
+					Program.Press(box, "Yes");
+				});
+				Program.Call(form, "menuItemNewScene_Click", form, EventArgs.Empty);
+				Assert.True(told);
+				Assert.Same(scene, Program.Get<Scene>(form, "m_scene"));
+				Assert.EndsWith(" *", form.Text);
+
 				Program.OnDialog("MessageBoxForm", delegate(Form box) { Program.Press(box, "No"); });
 				Program.Call(form, "menuItemNewScene_Click", form, EventArgs.Empty);
 				Assert.Equal(0, Program.Get<Scene>(form, "m_scene").NumShapes);
@@ -272,6 +294,19 @@ namespace LanbeDex.BraleLor.Tests
 				for (int y = 0; y < 240; y += 3)
 					for (int x = 0; x < 320; x += 3)
 						Assert.Equal(before.GetPixel(x, y), after.GetPixel(x, y));
+
+				// A file that holds a type other than the program's own is refused, and the scene stays
+				Scene foreign = new Scene();
+				foreign.Shapes.Add(new Uri(file));
+				using (Stream stream = File.Create(file))
+					new SoapFormatter().Serialize(stream, foreign);
+				string told = null;
+				Program.OnDialog("DialogForm", delegate(Form dialog) { Program.ChooseFile(dialog, file); });
+				Program.OnDialog("MessageBoxForm", delegate(Form box) { told = box.Controls.Count > 0 ? "told" : null; Program.Press(box, "OK"); });
+				Program.Call(form, "menuItemOpenScene_Click", form, EventArgs.Empty);
+				File.Delete(file);
+				Assert.Equal("told", told);
+				Assert.Same(opened, Program.Get<Scene>(form, "m_scene"));
 			}
 		}
 

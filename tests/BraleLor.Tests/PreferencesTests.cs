@@ -72,6 +72,28 @@ namespace LanbeDex.BraleLor.Tests
 		}
 
 		[Fact]
+		public void AFailedOKShowsTheFailingPageAlone()
+		{
+			using (MainForm form = Program.Start())
+			{
+				string error = null, shown = null;
+				Program.OnDialog("SettingsForm", delegate(Form dialog)
+				{
+					Control program = Program.Get<Control>(dialog, "progCtrl"), trace = Program.Get<Control>(dialog, "traceCtrl");
+					// No subpixel count chosen: the Ray Trace page cannot save
+					Program.Get<ComboBox>(trace, "comboBoxSubpixels").SelectedIndex = -1;
+					Program.OnDialog("MessageBoxForm", delegate(Form box) { error = box.Text; Program.Press(box, "OK"); });
+					Program.Press(dialog, "OK");
+					shown = program.Visible + " " + trace.Visible + " " + Program.Get<Control>(dialog, "visibleForm").Name;
+				});
+				Program.Call(form, "menuItemFilePreferences_Click", form, EventArgs.Empty);
+
+				Assert.Equal("Settings error", error);
+				Assert.Equal("False True RayTraceSettingsControl", shown);
+			}
+		}
+
+		[Fact]
 		public void SavedPreferencesAreWhatTheNextStartShows()
 		{
 			string file = null;
@@ -108,6 +130,11 @@ namespace LanbeDex.BraleLor.Tests
 					Assert.False(Program.Get<MenuItem>(next, "menuItemRenderPriorityNormal").Checked);
 					Assert.Equal(FormWindowState.Normal, next.WindowState);
 				}
+
+				// A file that is not a settings file: the defaults
+				File.WriteAllText(file, "not a settings file");
+				using (MainForm next = Program.Start())
+					Assert.Equal("ff800080 0 True False 4 10 1 Normal 5", Describe(Program.Get<Settings>(next, "m_settings")));
 			}
 			finally
 			{

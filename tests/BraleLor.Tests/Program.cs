@@ -29,9 +29,15 @@ namespace LanbeDex.BraleLor.Tests
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
 		}
 
+		/// <summary>
+		/// The main window, with its handle made as showing it would, so the render thread can
+		/// reach it.
+		/// </summary>
 		public static MainForm Start()
 		{
-			return new MainForm();
+			MainForm form = new MainForm();
+			Assert.NotEqual(IntPtr.Zero, form.Handle);
+			return form;
 		}
 
 		public static T Get<T>(object obj, string name)
@@ -69,12 +75,14 @@ namespace LanbeDex.BraleLor.Tests
 		}
 
 		/// <summary>
-		/// Render > Start, then waits for the render thread to finish.
+		/// Render > Start, then waits for the render thread to finish and for the window to show
+		/// what it sent.
 		/// </summary>
 		public static void Render(MainForm form)
 		{
 			Call(form, "StartRendering");
 			Assert.True(Get<Thread>(form, "renderThread").Join(60000));
+			Application.DoEvents();
 		}
 
 		/// <summary>
