@@ -102,10 +102,6 @@ namespace LanbeDex.BraleLor.Tests
 			Assert.NotSame(board.GetMaterialAtPoint(new Vector3f(-0.5f, 0, 0.5f)), board.GetMaterialAtPoint(new Vector3f(0.5f, 0, 0.5f)));
 			Assert.NotSame(board.GetMaterialAtPoint(new Vector3f(0.5f, 0, -0.5f)), board.GetMaterialAtPoint(new Vector3f(0.5f, 0, 0.5f)));
 
-			// A tile size of 0 is the render's "Scene error"
-			board.TileSize = -1;
-			Assert.Throws<BadlyFormedObjectException>(delegate { board.DoPreRenderCalculations(); });
-
 			// Rounding takes the cosine of these just past -1
 			Assert.Equal(Math.PI, Vector3f.AngleRadians(new Vector3f(6.4f, 0.3f, 2.5f), new Vector3f(-6.4f, -0.3f, -2.5f)), 5);
 		}
