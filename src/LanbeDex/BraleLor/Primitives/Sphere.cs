@@ -76,9 +76,8 @@ namespace LanbeDex.BraleLor.Primitives
 
 		/// <summary>
 		/// Returns the distance along the ray to the nearer surface point ahead of the start (the far
-		/// one for a start inside), or -1 when the sphere is
-		/// missed or its centre lies behind the ray start. The direction must be unit length for
-		/// the distance to be correct.
+		/// one for a start inside), or -1 when the sphere is missed or its centre lies behind the
+		/// ray start. The direction must be unit length for the distance to be correct.
 		/// </summary>
 		public override float DistanceToHit(Ray ray)
 		{
