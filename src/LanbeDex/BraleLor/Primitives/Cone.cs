@@ -113,13 +113,10 @@ namespace LanbeDex.BraleLor.Primitives {
 		/// <param name="ray">Ray to test against cone</param>
 		/// <returns>Distance to the cone from ray, or -1 if it missed</returns>
 		public override float DistanceToHit( Ray ray ) {
-			// Angle sweeping out the cone (angle between the cone's axis and its surface), from the
-			// base radius and the height
-			float covAngleDegrees = (float)( Math.Atan2( m_radius, m_height ) * 180.0 / Math.PI );
-			// Math.Cos takes radians, so the degrees are converted; the result is squared to give
-			// cos squared.
-			float covAngle = (float) Math.Cos( covAngleDegrees * Math.PI / 180.0 );
-			covAngle *= covAngle;
+			// Cosine of the angle sweeping out the cone (angle between the cone's axis and its
+			// surface), from the base radius and the height; it is squared to give cos squared.
+			float cosSquared = (float) Math.Cos( Math.Atan2( m_radius, m_height ) );
+			cosSquared *= cosSquared;
 
 			Vector3f axis = (Vector3f)m_baseNormal.Clone();
 
@@ -132,9 +129,9 @@ namespace LanbeDex.BraleLor.Primitives {
 			// (p.axis)^2 = cos squared * |p|^2; r, s and t are that quadratic's terms.
 			float a_term = Vector3f.Dot( e, axis ), b_term = Vector3f.Dot( f, axis );
 
-			float r = a_term * a_term - (e.X * e.X + e.Y * e.Y + e.Z * e.Z) * covAngle;
-			float s = a_term * b_term - (e.X * f.X + e.Y * f.Y + e.Z * f.Z) * covAngle;
-			float t = b_term * b_term - (f.X * f.X + f.Y * f.Y + f.Z * f.Z) * covAngle;
+			float r = a_term * a_term - (e.X * e.X + e.Y * e.Y + e.Z * e.Z) * cosSquared;
+			float s = a_term * b_term - (e.X * f.X + e.Y * f.Y + e.Z * f.Z) * cosSquared;
+			float t = b_term * b_term - (f.X * f.X + f.Y * f.Y + f.Z * f.Z) * cosSquared;
 
 			float m1 = 0.0f, m2 = 0.0f;
 			if( r != 0 ) {
