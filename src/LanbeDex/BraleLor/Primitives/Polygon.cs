@@ -14,7 +14,7 @@ namespace LanbeDex.BraleLor.Primitives
 		[NonSerialized]
 		static float MATCH_FACTOR = 0.999f;
 		[NonSerialized]
-		static float m_maxAngle = MATCH_FACTOR * 6.2831855f; // 2 * PI
+		static float m_maxAngle = MATCH_FACTOR * (float)( 2 * Math.PI );
 		#endregion
 
 		#region Properties
@@ -73,8 +73,7 @@ namespace LanbeDex.BraleLor.Primitives
 				// Intervals are checked at nNumSides - 2 so that we don't try to compare past
 				// the bounds of the array
 				for( int i = 1; i < m_vertices.Length - 2;  ++i) {
-					Vector3f newNormal = null;
-					newNormal = Vector3f.Normal( m_vertices[i],
+					Vector3f newNormal = Vector3f.Normal( m_vertices[i],
 						m_vertices[i+1], m_vertices[i+2] );
 
 					// The normals are compared with !=, which holds only if Vector3f overloads
@@ -205,7 +204,7 @@ namespace LanbeDex.BraleLor.Primitives
 		/// <param name="point"></param>
 		/// <returns>True if point is in the polygon, false if not.</returns>
 		private bool PointIsInPolygon( Vector3f point ) {
-			double totalangle = 0, dot_product;
+			double totalangle = 0;
 
 			Vector3f v0 = m_vertices[0] - point;
 
