@@ -47,7 +47,7 @@ namespace LanbeDex.BraleLor
 			// starts in the process's current directory.
 			if (value != null && (value is string))
 			{
-				string		Path		= ((string)(value)).ToString();
+				string		Path		= (string)value;
 				if (System.IO.Path.IsPathRooted(Path))
 				{
 					ofd.InitialDirectory		= System.IO.Path.GetDirectoryName(Path);

@@ -107,7 +107,7 @@ namespace LanbeDex.BraleLor.Primitives {
 		/// <returns>Distance to the hit if it hit, -1 if it missed</returns>
 		public override float DistanceToHit( Ray ray ) {
 			// Same plane equation as Plane, using this disc's normal and m_distance.
-			float dist = (float)(Vector3f.Dot( ray.Start, m_normal ) - m_distance )
+			float dist = ( Vector3f.Dot( ray.Start, m_normal ) - m_distance )
 					/ -Vector3f.Dot( m_normal, ray.Direction );
 			// A ray parallel to the plane, or starting in it, gives no finite distance above 0.
 			if( float.IsNaN( dist ) || float.IsInfinity( dist ) || dist <= 0 ) {
@@ -143,7 +143,7 @@ namespace LanbeDex.BraleLor.Primitives {
 		/// <param name="ray">Ray to intersect with the disc</param>
 		/// <returns>True if ray hit the disc, false if ray missed the disc</returns>
 		public override bool IsHit( Ray ray ) {
-			float dist = (float)(Vector3f.Dot( ray.Start, m_normal ) - m_distance )
+			float dist = ( Vector3f.Dot( ray.Start, m_normal ) - m_distance )
 					/ -Vector3f.Dot( m_normal, ray.Direction );
 			if( float.IsNaN( dist ) || float.IsInfinity( dist ) || dist <= 0 ) {
 				return false;

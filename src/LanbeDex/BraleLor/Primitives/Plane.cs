@@ -104,7 +104,7 @@ namespace LanbeDex.BraleLor.Primitives {
 		public override float DistanceToHit( Ray ray ) {
 			// Solves dot(start + t*dir, n) = m_distance for t. A ray parallel to the plane divides
 			// by zero, and its infinity or NaN is a miss.
-			float result = (float)(Vector3f.Dot( ray.Start, m_normal ) - m_distance )
+			float result = ( Vector3f.Dot( ray.Start, m_normal ) - m_distance )
 					/ -Vector3f.Dot( m_normal, ray.Direction );
 			if( float.IsNaN( result ) || float.IsInfinity( result ) ) {
 				return -1;

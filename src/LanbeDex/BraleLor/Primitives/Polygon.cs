@@ -143,7 +143,7 @@ namespace LanbeDex.BraleLor.Primitives
 		public override float DistanceToHit( Ray ray )
 		{
 			// First test for collision against the plane on which the polygon lies
-			float result = (float)(Vector3f.Dot( ray.Start, m_normal ) - m_distance )
+			float result = ( Vector3f.Dot( ray.Start, m_normal ) - m_distance )
 					/ -Vector3f.Dot( m_normal, ray.Direction );
 			// A ray parallel to the plane, or starting in it, gives no finite distance above 0.
 			if( float.IsNaN( result ) || float.IsInfinity( result ) || result <= 0 ) {

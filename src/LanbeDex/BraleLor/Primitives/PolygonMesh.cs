@@ -174,12 +174,12 @@ namespace LanbeDex.BraleLor.Primitives {
 			// The sphere is centred on the box and its radius is half the box diagonal. For
 			// example, a 2 by 2 by 1 box gives radius 1.5.
 			Vector3f sphereposition = new Vector3f((minX + maxX)/2, (minY + maxY)/2,  (minZ + maxZ)/2);
-			float dx = (float) Math.Abs(maxX - minX);
-			float dy = (float)Math.Abs(maxY- minY);
-			float dz = (float)Math.Abs(maxZ - minZ);
+			float dx = Math.Abs(maxX - minX);
+			float dy = Math.Abs(maxY- minY);
+			float dz = Math.Abs(maxZ - minZ);
 			float radius = (float) Math.Sqrt(dx * dx + dy * dy + dz * dz) / 2; 
 
-			m_boundingSphere = new Sphere(sphereposition, (Single)radius);
+			m_boundingSphere = new Sphere(sphereposition, radius);
 			m_boundingSphere.DoPreRenderCalculations();
 			m_originalFilename = filename;
 			return true;
