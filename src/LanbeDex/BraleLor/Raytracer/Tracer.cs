@@ -152,14 +152,14 @@ namespace LanbeDex.BraleLor.Raytracer
 
 		
 			Vector3f Normal 	= S.NormalAtPoint(Point);
-			// Temp is the cosine between the incoming ray and the surface normal. The reflection
-			// is d + 2(-d·n)n.
-			float 	 Temp		= -Vector3f.Dot(RayDirection, Normal);
+			// The cosine between the incoming ray and the surface normal. The reflection is
+			// d + 2(-d·n)n.
+			float 	 Cosine		= -Vector3f.Dot(RayDirection, Normal);
 
 			// A copy, so the incoming direction stays as it was for the caller and the refraction
 			Vector3f reflectDir	= (Vector3f)RayDirection.Clone();
 
-			reflectDir.Add(Normal * (2.0f * Temp));
+			reflectDir.Add(Normal * (2.0f * Cosine));
 
 
 			// Recursion stops once level reaches m_traceLevels. Each reflection adds one level.
@@ -172,10 +172,10 @@ namespace LanbeDex.BraleLor.Raytracer
 
 				// Compute color of reflected ray and add it to result
 
-				Color4f	Temp2		= (Color4f)GetColorOfRay(Reflection, level + 1).Clone();
+				Color4f	ReflectedColor	= (Color4f)GetColorOfRay(Reflection, level + 1).Clone();
 
-				Temp2.Multiply(M.Reflectivity);
-				Color.Add(Temp2);
+				ReflectedColor.Multiply(M.Reflectivity);
+				Color.Add(ReflectedColor);
 
 			}
 			
