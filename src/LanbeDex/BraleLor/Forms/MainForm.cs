@@ -1492,10 +1492,7 @@ namespace LanbeDex.BraleLor.Forms
 			{
 				if(m_scene.Filename != null && m_scene.Filename.Length > 0)
 				{
-					bool bTest;
-					bTest = SaveScene();
-
-					if(bTest)
+					if(SaveScene())
 					{
 						LoadBlankScene();
 						return true;
@@ -1914,9 +1911,6 @@ namespace LanbeDex.BraleLor.Forms
 
 		private void DisplayFullStats()
 		{
-			Font big		= new Font("Times New Roman", 12, FontStyle.Regular);
-			Font bigBold	= new Font("Times New Roman", 12, FontStyle.Bold);
-			
 			// Statistics
 			string elapsed		= String.Format("{0}h {1}m {2}s", Stats.ElapsedTime.Hours, Stats.ElapsedTime.Minutes, Stats.ElapsedTime.Seconds);
 
