@@ -1083,7 +1083,7 @@ namespace BraleLor.Forms
 			toolBarButtonAntiAlias.Pushed = aaEnabled;
 			comboBoxSubpixels.Enabled = aaEnabled;
 			m_settings.RayTracing.AntiAlias = aaEnabled;
-			toolBarButtonAntiAlias.ImageIndex = aaEnabled ? 7 : 6;
+			toolBarButtonAntiAlias.ImageIndex = (int)(aaEnabled ? ToolBarImages.AntiAliasEnabled : ToolBarImages.AntiAliasDisabled);
 
 			// Set Image Size
 			int sizeIndex = m_settings.RenderSettings.DefaultImageSizeIndex;
@@ -1325,16 +1325,16 @@ namespace BraleLor.Forms
 		private Color GetTypeColor(Object obj)
 		{
 			Type type = obj.GetType();
-			Object tmp = sceneObjectInfo[type];
+			Object colorObject = sceneObjectInfo[type];
 
 			// Default color
-			if (tmp == null)
+			if (colorObject == null)
 			{
 				return m_settings.Program.DefaultSceneTreeNodeColor;
 			}
 			else
 			{
-				return ((SceneObjectInfo)tmp).NodeColor;
+				return ((SceneObjectInfo)colorObject).NodeColor;
 			}
 		}
 
@@ -1354,16 +1354,16 @@ namespace BraleLor.Forms
 				float specular = 2.0f;
 				float reflection = 1f;
 
-				Material material1 = new Material(
+				Material columnMaterial = new Material(
 					Color.Magenta,
 					diffuse,
 					specular,
 					reflection
 					);
 
-				material1.Name = "Column material";
+				columnMaterial.Name = "Column material";
 
-				m_scene.AddMaterial(material1);
+				m_scene.AddMaterial(columnMaterial);
 
 				// Create the columns
 				Cone[] cones = new Cone[8];
@@ -1381,7 +1381,7 @@ namespace BraleLor.Forms
 
 				for (int i = 0; i < 8; i++)
 				{
-					cones[i].Material = material1;
+					cones[i].Material = columnMaterial;
 					cones[i].Name = "Column " + i.ToString();
 
 					m_scene.AddShape(cones[i]);
@@ -1657,16 +1657,16 @@ namespace BraleLor.Forms
 				// Only editable shapes
 				if (info.IsDefined(typeof(EditableAttribute), true))
 				{
-					object obj2 = info.GetValue(obj, null);
-					if (obj2 != null)
+					object subObject = info.GetValue(obj, null);
+					if (subObject != null)
 					{
-						SceneTree_AddNode(obj2, info.Name, NewNode, -1);
+						SceneTree_AddNode(subObject, info.Name, NewNode, -1);
 					}
 				}
 				else if (info.IsDefined(typeof(ViewableAttribute), true))
 				{
-					object obj2 = info.GetValue(obj, null);
-					SceneTree_AddNode(obj2, info.Name, NewNode, -1);
+					object subObject = info.GetValue(obj, null);
+					SceneTree_AddNode(subObject, info.Name, NewNode, -1);
 				}
 			}
 
@@ -1746,12 +1746,12 @@ namespace BraleLor.Forms
 
 				if (m_settings.RayTracing.AntiAlias)
 				{
-					toolBarButtonAntiAlias.ImageIndex = 7;
+					toolBarButtonAntiAlias.ImageIndex = (int)ToolBarImages.AntiAliasEnabled;
 					comboBoxSubpixels.Enabled = true;
 				}
 				else
 				{
-					toolBarButtonAntiAlias.ImageIndex = 6;
+					toolBarButtonAntiAlias.ImageIndex = (int)ToolBarImages.AntiAliasDisabled;
 					comboBoxSubpixels.Enabled = false;
 				}
 			}
@@ -2271,7 +2271,7 @@ namespace BraleLor.Forms
 
 			// For the antialiasing
 			int rootSubPixel = (int)Math.Sqrt(m_settings.RayTracing.SubPixels);
-			int subPixelsTimesTwo = m_settings.RayTracing.SubPixels;
+			int numSubPixels = m_settings.RayTracing.SubPixels;
 
 			// Each pixel color
 			Color4f color = new Color4f();
@@ -2305,16 +2305,14 @@ namespace BraleLor.Forms
 												x, y, u, v
 												);
 
-											Color4f tmp = tracer.GetColorOfRay(ray);
+											Color4f subPixelColor = tracer.GetColorOfRay(ray);
 
-											if (tmp == null)
+											if (subPixelColor == null)
 											{
-												tmp = m_scene.BackgroundColor;
+												subPixelColor = m_scene.BackgroundColor;
 											}
 
-											// Color += tmp / subPixelsSquared
-
-											color += tmp / subPixelsTimesTwo;
+											color += subPixelColor / numSubPixels;
 										}
 									}
 								}
@@ -2586,29 +2584,29 @@ namespace BraleLor.Forms
 			if (e.Button == System.Windows.Forms.MouseButtons.Right)
 			{
 				// Select this node in the tree
-				TreeNode tree = treeViewScene.GetNodeAt(e.X, e.Y);
-				treeViewScene.SelectedNode = tree;
+				TreeNode nodeUnder = treeViewScene.GetNodeAt(e.X, e.Y);
+				treeViewScene.SelectedNode = nodeUnder;
 
-				if (tree == null)
+				if (nodeUnder == null)
 				{
 					return;
 				}
 
-				if (tree == shapesNode)
+				if (nodeUnder == shapesNode)
 				{
 					contextMenuShapeCollection.Show(treeViewScene, new Point(e.X, e.Y));
 				}
-				else if (tree == lightsNode)
+				else if (nodeUnder == lightsNode)
 				{
 					contextMenuLights.Show(treeViewScene, new Point(e.X, e.Y));
 				}
-				else if (tree == materialsNode)
+				else if (nodeUnder == materialsNode)
 				{
 					contextMenuMaterials.Show(treeViewScene, new Point(e.X, e.Y));
 				}
-				else if (tree.Tag != null)
+				else if (nodeUnder.Tag != null)
 				{
-					SceneNodeInfo info = (SceneNodeInfo)tree.Tag;
+					SceneNodeInfo info = (SceneNodeInfo)nodeUnder.Tag;
 
 					if (
 						(info.Data is Shape) || (info.Data is Light)
@@ -2785,9 +2783,9 @@ namespace BraleLor.Forms
 				SceneNodeInfo info = (SceneNodeInfo)node.Tag;
 
 				treeViewScene.BeginUpdate();
-				TreeNode node2 = SceneTree_AddNode(info.Data, info.Name, parent, index);
+				TreeNode newNode = SceneTree_AddNode(info.Data, info.Name, parent, index);
 				node.Remove();
-				treeViewScene.SelectedNode = node2;
+				treeViewScene.SelectedNode = newNode;
 				treeViewScene.EndUpdate();
 			}
 		}
