@@ -11,7 +11,7 @@ using LanbeDex.BraleLor.Raytracer;
 namespace LanbeDex.BraleLor.Primitives {
 	/// <summary>
 	/// A polygon mesh defines some 3D geometry composed of triangular polygons.
-	/// Polygon Meshes are loaded from .raw files.
+	/// Polygon Meshes are loaded from .d files.
 	/// </summary>
 	[Serializable]
     public class PolygonMesh : Shape {
@@ -34,7 +34,7 @@ namespace LanbeDex.BraleLor.Primitives {
 
 		#region Properties
 		/// <summary>
-		/// The filename that the mesh was loaded from (.raw file format)
+		/// The filename that the mesh was loaded from (.d file format)
 		/// </summary>
 		[CategoryAttribute("Polygon Mesh"), EditorAttribute(typeof(SelectFilePropertyGridEditor),
 			 typeof(System.Drawing.Design.UITypeEditor)),
@@ -88,7 +88,7 @@ namespace LanbeDex.BraleLor.Primitives {
 
 		#region Public Member Methods
 		/// <summary>
-		/// Loads the polygon mesh with the geometry specified by the .raw file
+		/// Loads the polygon mesh with the geometry specified by the .d file
 		/// passed in by filename.
 		/// </summary>
 		/// <param name="filename">File to load the mesh from</param>
