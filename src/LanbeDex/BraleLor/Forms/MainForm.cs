@@ -1755,7 +1755,7 @@ namespace LanbeDex.BraleLor.Forms
 			{
 				// Anti aliasing, so we should take Subpixels, find the root, make that our edge size, and do multisampling
 				int edge			= (int)Math.Sqrt(this.traceSettings.SubPixels);
-				int num				= this.traceSettings.SubPixels;
+				int numSubPixels	= this.traceSettings.SubPixels;
 
 				for(int y=0; y<height && bRendering; y++)
 				{
@@ -1772,7 +1772,7 @@ namespace LanbeDex.BraleLor.Forms
 									{
 										LanbeDex.BraleLor.Raytracer.Ray R	= tracer.GetRayFromPixelAA(x, y, SubPixelY, SubPixelX);
 										Color4f c			= tracer.GetColorOfRay(R);
-										SubPixel			+= c/(float)num;
+										SubPixel			+= c/(float)numSubPixels;
 									}
 
 								bmp.SetPixel(x, y, (Color)SubPixel);
